@@ -157,9 +157,7 @@ namespace DebtManager {
             float sum = 0.0f;
 
             foreach (DictionaryEntry entry in _creditCardExpenses) {
-                // The key is placed directly inside the XPath literal, so a payee name containing
-                // an apostrophe breaks the query.
-                XmlNode debt = debts.SelectSingleNode("./debt[payee='" + entry.Key + "']");
+                XmlNode debt = debts.SelectSingleNode("./debt[payee=" + XPathLiteral(entry.Key.ToString()) + "]");
 
                 if (debt != null) {
                     float min = float.Parse(debt.Attributes["min"].Value);
@@ -235,7 +233,7 @@ namespace DebtManager {
                 // Next debt in line
                 //  - allocate monthly disposable income on top of debt min. payment
                 //
-                string key = DebtAllocation(debts1, today, extraDebtPayment, maxSavingsApr, false, out intervalInMonths);
+                string key = DebtAllocation(debts1, today, extraDebtPayment, maxSavingsApr, false, ref intervalInMonths);
 
                 DateTime newToday;
                 // DebtAllocation leaves the interval at float.MaxValue when no debt beats the
@@ -259,7 +257,7 @@ namespace DebtManager {
                         // Returns null when this debt is paid off within the interval. In that
                         // case its minimum is freed for the following passes instead of the debt
                         // being carried forward.
-                        XmlNode newDebt = ComputeFutureBalance(debt, newToday, today, out minPayment);
+                        XmlNode newDebt = ComputeFutureBalance(debt, newToday, today, ref minPayment);
 
                         if (newDebt != null) {
                             newDebts.AppendChild(newDebt);
@@ -343,7 +341,7 @@ namespace DebtManager {
             XmlNodeList expenses,
             DateTime today,
             float availableCash,
-            out bool allExpensesAllocated, // availableCash satisfies charges, else false
+            ref bool allExpensesAllocated, // availableCash satisfies charges, else false
             bool newHash // delete and create new Hashtable
             )
         /*
@@ -458,7 +456,7 @@ namespace DebtManager {
             XmlNodeList expenses,
             DateTime today,
             float availableCash,
-            out bool allExpensesAllocated, // availableCash satisfies charges, else false
+            ref bool allExpensesAllocated, // availableCash satisfies charges, else false
             bool newHash // delete and create new Hashtable
             )
         /*
@@ -568,7 +566,7 @@ namespace DebtManager {
             float extra, // disposable income
             float savingsApr,
             bool excludeCC, // exclude cc debts (e.g. opps first credit line used avoidance algo)
-            out float payoffPeriod) // in months
+            ref float payoffPeriod) // in months
         {
             XmlNodeList nodeList = debts.SelectNodes("./debt");
             string key = string.Empty;
@@ -681,8 +679,8 @@ namespace DebtManager {
                     else {
                         // If the balance can't cover the rest, the account is drained and the
                         // shortfall moves on to the next account.
+                        item.withdrawal += balance2;
                         withdrawal -= balance2;
-                        item.withdrawal += withdrawal;
                     }
                 }
 
@@ -759,8 +757,8 @@ namespace DebtManager {
                         withdrawal = 0.0f;
                     }
                     else if (balance < withdrawal) {
+                        item.withdrawal = balance;
                         withdrawal -= balance;
-                        item.withdrawal = withdrawal;
                     }
                 }
 
@@ -854,7 +852,7 @@ namespace DebtManager {
         // Return updated XML debt node
         // Only compute debts with balances and positive interest rate
         //
-        private XmlNode ComputeFutureBalance(XmlNode debt, DateTime date, DateTime today, out float gainedIncome)
+        private XmlNode ComputeFutureBalance(XmlNode debt, DateTime date, DateTime today, ref float gainedIncome)
         /*
          * Classic investment for n periods:
          *   final value = b1*(1 + r)^n where r is rate/period

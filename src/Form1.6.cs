@@ -8,6 +8,7 @@ using System.Xml.XPath;
 using ZedGraph;
 using System.Security.Policy;
 using System.Drawing.Printing;
+using Label = System.Windows.Forms.Label;
 namespace DebtManager
 {
 	public partial class Form1:Form
@@ -692,7 +693,8 @@ namespace DebtManager
 				// in SetupPrinting.
 				PrintDialog dlgPrint = new PrintDialog();
 				dlgPrint.Document = _printDocument;
-				dlgPrint.ShowDialog();
+				if (dlgPrint.ShowDialog() == DialogResult.OK)
+					_printDocument.Print();
 			}
 		}
 

@@ -7,6 +7,7 @@ using System.IO;
 using System.Drawing;
 using ZedGraph;
 using System.Security.Cryptography;
+using Label = System.Windows.Forms.Label;
 
 namespace DebtManager
 {

@@ -141,13 +141,13 @@ namespace DebtManager
         /// </summary>
         private void ComputeSummaries()
         {
-            XmlNodeList debts = _base.Nodes("./finances/current/debts/debt");
+            XmlNodeList debts = _base.Nodes("./finances/debts/debt");
             XmlNodeList reserves = _base.Nodes("//reserves/asset");
             XmlNodeList expenses = _base.Nodes("//expenses/expense");
             XmlNodeList ccExpenses = _base.Nodes("//expenses/expense[@creditCard = 'True']");
             XmlNodeList incomeSources = _base.Nodes("//income/income");
 
-            XmlNode minimumsNode = _base.Node("./finances/current/debts").CloneNode(true);
+            XmlNode minimumsNode = _base.Node("./finances/debts").CloneNode(true);
             XmlNode reservesNode = _base.Node("//reserves");
 
             DateTime today = DateTime.Today;
@@ -273,7 +273,7 @@ namespace DebtManager
                         // from the current debts, so the payment rows reflect the accepted
                         // solution and not the first trial.
                         AllocatePeriodCCExpense(ccExpenses, today, 0, ref allocatedCCExpense, true);
-                        minimumsNode = _base.Node("./finances/current/debts").CloneNode(true);
+                        minimumsNode = _base.Node("./finances/debts").CloneNode(true);
                         AssignCCExpenseToCreditCardMinPayments(minimumsNode);
                     }
                     else if (requiredCCPay <= monthAssetTotal)
@@ -298,7 +298,7 @@ namespace DebtManager
                         // rebuilt.
                         payoffOffset = (savingsDepletion_ - (expenseLessCC + monthPaymentTotal) + monthIncomeTotal);
                         AllocatePeriodCCExpense(ccExpenses, today, payoffOffset, ref allocatedCCExpense, true);
-                        minimumsNode = _base.Node("./finances/current/debts").CloneNode(true);
+                        minimumsNode = _base.Node("./finances/debts").CloneNode(true);
                         AssignCCExpenseToCreditCardMinPayments(minimumsNode);
                     }
                     else if (monthEscrowTotal >= requiredCCPay)
@@ -309,7 +309,7 @@ namespace DebtManager
                         allocationResults.ForeColor = Color.DarkGoldenrod;
 
                         AllocatePeriodCCExpense(ccExpenses, today, requiredCCPay, ref allocatedCCExpense, true);
-                        minimumsNode = _base.Node("./finances/current/debts").CloneNode(true);
+                        minimumsNode = _base.Node("./finances/debts").CloneNode(true);
                         AssignCCExpenseToCreditCardMinPayments(minimumsNode);
                         requiredCCPay = 0;
                     }
