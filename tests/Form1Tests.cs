@@ -1,0 +1,136 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+using ZedGraph;
+using Label = System.Windows.Forms.Label;
+
+namespace DebtManager.Tests
+{
+    /// <summary>
+    /// The main window's jobs, through Form1's own handlers as its controls call them.
+    /// </summary>
+    [Collection("DataFolder")]
+    public class Form1Tests : IDisposable
+    {
+        private readonly string _folder;
+        private Form1 _form;
+
+        public Form1Tests()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            _folder = Path.Combine(Path.GetTempPath(), "dm-" + Guid.NewGuid());
+            Directory.CreateDirectory(_folder);
+            Environment.SetEnvironmentVariable("DEBTMANAGER_DATA", _folder);
+            Settings settings = new Settings();
+            settings.LoadFile = "";
+            settings.Save();
+            _form = new Form1();
+        }
+
+        public void Dispose()
+        {
+            _form.Dispose();
+            Environment.SetEnvironmentVariable("DEBTMANAGER_DATA", null);
+        }
+
+        internal static XmlNode Xml(string xml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            return doc.DocumentElement;
+        }
+
+        private static string Date(int days)
+        {
+            return DateTime.Today.AddDays(days).ToShortDateString();
+        }
+
+        internal static XmlNode Loan(string payee, float balance, float min, float apr)
+        {
+            return Xml(string.Format("<debt id='' type='Loan' balance='{1}' min='{2}' apr='{3}' dueDate='{4}' adjustsDate='' adjustedAPR='' limit=''><payee>{0}</payee></debt>",
+                payee, balance, min, apr, Date(10)));
+        }
+
+        internal static XmlNode Card(string payee, float balance, float min, float apr)
+        {
+            return Xml(string.Format("<debt id='' type='Credit card' balance='' min='{2}' apr='{3}' dueDate='{4}' adjustsDate='' adjustedAPR='' limit='5000'><payee>{0}</payee>" +
+                "<items><item type='Purchases' balance='{1}' apr='{3}' expirationDate='' adjustedAPR=''/></items></debt>", payee, balance, min, apr, Date(12)));
+        }
+
+        internal static XmlNode Income(string source, float amount)
+        {
+            return Xml(string.Format("<income id='' amount='{1}' interval='Monthly' dateSource='{2}'><source>{0}</source></income>", source, amount, Date(1)));
+        }
+
+        internal static XmlNode ExpenseOn(string name, float amount, string card)
+        {
+            return Xml(string.Format("<expense id='' amount='{1}' interval='Monthly' dueMonth='{3}' type='Other' creditCard='{2}'><name>{0}</name><ccName>{4}</ccName></expense>",
+                name, amount, card.Length > 0 ? "True" : "False", Date(5), card));
+        }
+
+        internal static XmlNode Asset(string account, float balance, float apr)
+        {
+            return Xml(string.Format("<asset id='' balance='{1}' apr='{2}'><account>{0}</account></asset>", account, balance, apr));
+        }
+
+        internal static void Enter(Form1 form, string handler, NewDebtArgs args, XmlNode node)
+        {
+            args.Data = node;
+            TestUtil.Call(form, handler, form, args);
+        }
+
+        /// <summary>
+        /// Two debts (one a card with an expense charged to it), income, expenses and two savings
+        /// accounts, entered as the dialogs hand them to the form.
+        /// </summary>
+        internal static void EnterFinances(Form1 form, string card)
+        {
+            Enter(form, "NewDebt_UpdateData", new NewDebtArgs(), Loan("Car loan", 5000, 200, 7));
+            Enter(form, "NewDebt_UpdateData", new NewDebtArgs(), Card(card, 1500, 60, 18));
+            Enter(form, "NewIncome_UpdateData", new NewCreditArgs(), Income("Salary", 4000));
+            Enter(form, "NewExpense_UpdateData", new NewExpenseArgs(), ExpenseOn("Rent", 1200, ""));
+            Enter(form, "NewExpense_UpdateData", new NewExpenseArgs(), ExpenseOn("Groceries", 300, card));
+            Enter(form, "NewAsset_UpdateData", new NewAssetArgs(), Asset("Checking", 100, 0.5f));
+            Enter(form, "NewAsset_UpdateData", new NewAssetArgs(), Asset("Savings", 500, 2));
+        }
+
+        private T Get<T>(string name)
+        {
+            return TestUtil.Field<T>(_form, name);
+        }
+
+        private string[] Column(string grid, int column)
+        {
+            return Get<DataGridView>(grid).Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[column].Value).ToArray();
+        }
+
+        [Fact]
+        public void StartsOnNewFinancesWithTheFourTabs()
+        {
+            Assert.EndsWith(" - [New Finances]", _form.Text);
+            Assert.Contains("Evaluation", _form.Text);
+            Assert.Equal(new[] { "summaryTab", "debtTab", "analysisTab", "ratioTab" },
+                Get<TabControl>("tabs").TabPages.Cast<TabPage>().Select(p => p.Name).ToArray());
+            Assert.Equal(50, Get<TrackBar>("comfortLevel").Value);
+        }
+
+        [Fact]
+        public void SummaryShowsTotalsPlanSavingsAndGrade()
+        {
+            EnterFinances(_form, "Visa");
+            Assert.Equal("$6,500.00", Get<TextBox>("totalDebt").Text);
+            Assert.Equal("$600.00", Get<TextBox>("assetTotal").Text);
+            Assert.Equal("$4,000.00", Get<TextBox>("monthlyIncome").Text);
+            Assert.Equal("Optimum allocation solutions are available.  Please view results below.", Get<Label>("allocationResults").Text);
+            Assert.Equal(new[] { "Car loan", "Visa" }, Column("debtPayment", 0).OrderBy(x => x).ToArray());
+            Assert.Equal(new[] { "Checking", "Savings" }, Column("results", 0).OrderBy(x => x).ToArray());
+            Assert.Equal(4, Get<DataGridView>("currentScoreCard").Rows.Count);
+            Assert.NotEqual("N/A", Get<Label>("lblCurrentGrade").Text);
+        }
+    }
+}
