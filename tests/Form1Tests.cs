@@ -132,5 +132,93 @@ namespace DebtManager.Tests
             Assert.Equal(4, Get<DataGridView>("currentScoreCard").Rows.Count);
             Assert.NotEqual("N/A", Get<Label>("lblCurrentGrade").Text);
         }
+        [Fact]
+        public void ComfortSliderMovesTheSplitAndTheAnalysisSlider()
+        {
+            EnterFinances(_form, "Visa");
+            string[] before = Column("results", 1);
+            Get<TrackBar>("comfortLevel").Value = 90;
+            TestUtil.Call(_form, "comfortLevel_Scroll", _form, EventArgs.Empty);
+            Assert.NotEqual(before, Column("results", 1));
+            Assert.Equal(90, Get<TrackBar>("analysisComfortLevel").Value);
+        }
+
+        [Fact]
+        public void AnalysisTabDrawsBothProjectionsAndGrades()
+        {
+            EnterFinances(_form, "Visa");
+            TabControl tabs = Get<TabControl>("tabs");
+            TestUtil.Call(_form, "tabs_Selecting", tabs, new TabControlCancelEventArgs(Get<TabPage>("analysisTab"), 2, false, TabControlAction.Selecting));
+            Assert.Contains(Get<ZedGraphControl>("debtChart").GraphPane.CurveList, c => c.Label.Text == "Car loan");
+            Assert.Contains(Get<ZedGraphControl>("creditChart").GraphPane.CurveList, c => c.Label.Text == "Savings");
+            Assert.NotEmpty(Get<DataGridView>("scoreCard").Rows);
+            Assert.NotEqual("N/A", Get<Label>("lblGrade").Text);
+        }
+
+        [Fact]
+        public void ApplyCopiesTheAnalysisComfortToTheSummaryAndTheDocument()
+        {
+            Get<TrackBar>("analysisComfortLevel").Value = 80;
+            TestUtil.Call(_form, "applyAnalysis_Click", _form, EventArgs.Empty);
+            Assert.Equal(80, Get<TrackBar>("comfortLevel").Value);
+            Assert.Contains("analysis=\"80\"", TestUtil.Field<Refactor>(_form, "_base").Contents);
+        }
+
+        [Fact]
+        public void RatioTabDrawsBothPies()
+        {
+            EnterFinances(_form, "Visa");
+            TestUtil.Call(_form, "tabs_Selecting", Get<TabControl>("tabs"), new TabControlCancelEventArgs(Get<TabPage>("ratioTab"), 3, false, TabControlAction.Selecting));
+            Assert.Equal(new[] { "Groceries", "Rent" }, Get<ZedGraphControl>("expenseRatio").GraphPane.CurveList.Select(c => c.Label.Text.Split(':')[0]).OrderBy(x => x).ToArray());
+            Assert.Equal(2, Get<ZedGraphControl>("debtRatio").GraphPane.CurveList.Count);
+        }
+
+        [Fact]
+        public void SaveAsWritesTheFileThatTheNextStartOpens()
+        {
+            EnterFinances(_form, "Visa");
+            string file = Path.Combine(_folder, "home.debts");
+            using (TestUtil.Modals(f => AnswerFileDialog(f, file)))
+                TestUtil.Call(_form, "SaveFinancesAs", _form, EventArgs.Empty);
+            Assert.EndsWith(" - home.debts", _form.Text);
+            Assert.Contains("Car loan", File.ReadAllText(file));
+            TestUtil.Call(_form, "Form1_FormClosing", _form, new FormClosingEventArgs(CloseReason.UserClosing, false));
+            _form.Dispose();
+
+            _form = new Form1();
+            Assert.EndsWith(" - home.debts", _form.Text);
+            Assert.Equal(new[] { 2, 2, 1, 2 }, new[] { "debtList", "expenseList", "incomeList", "assetList" }.Select(l => Get<DataGridView>(l).Rows.Count).ToArray());
+        }
+
+        [Fact]
+        public void ClosingWithUnsavedChangesAsksToSave()
+        {
+            EnterFinances(_form, "Visa");
+            using (TestUtil.ModalWatch watch = TestUtil.Modals(null))
+            {
+                TestUtil.Call(_form, "Form1_FormClosing", _form, new FormClosingEventArgs(CloseReason.UserClosing, false));
+                Assert.Equal(new[] { "Confirmation" }, watch.Captions);
+            }
+        }
+
+        /// <summary>
+        /// Types a name into Mono's file dialog and presses its Save button.
+        /// </summary>
+        private static void AnswerFileDialog(Form dialog, string file)
+        {
+            Control[] all = Flatten(dialog).ToArray();
+            all.OfType<ComboBox>().First(c => c.Name == "fileNameComboBox" || c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+            all.OfType<Button>().First(b => b.Text == "Save").PerformClick();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Flatten(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in Flatten(c))
+                    yield return child;
+            }
+        }
     }
 }
