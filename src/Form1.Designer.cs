@@ -130,6 +130,7 @@ namespace DebtManager
             this.results = NewGrid(this.summaryTab, "results", 10, 398, 600, 150, "Account", "Contribution", "Withdrawal");
             this.lblCurrentScore = NewLabel(this.summaryTab, "lblCurrentScore", "Current score card", 620, 178, true);
             this.currentScoreCard = NewGrid(this.summaryTab, "currentScoreCard", 620, 198, 360, 170, "Item", "Influence", "Grade");
+            this.currentScoreCard.Columns[1].FillWeight = 300;
             this.lblCurrentGrade = NewLabel(this.summaryTab, "lblCurrentGrade", "N/A", 620, 378, true);
             this.lblCurrentGrade.Font = new Font(this.Font.FontFamily, 20F, FontStyle.Bold);
 
@@ -207,6 +208,7 @@ namespace DebtManager
             this.creditChart = NewChart(this.analysisTab, "creditChart", 500, 30, 480, 330);
             this.lblProjected = NewLabel(this.analysisTab, "lblProjected", "Projected score card", 10, 370, true);
             this.scoreCard = NewGrid(this.analysisTab, "scoreCard", 10, 390, 720, 230, "Item", "Influence", "Grade");
+            this.scoreCard.Columns[1].FillWeight = 300;
             this.lblGrade = NewLabel(this.analysisTab, "lblGrade", "N/A", 750, 390, true);
             this.lblGrade.Font = new Font(this.Font.FontFamily, 20F, FontStyle.Bold);
             NewLabel(this.analysisTab, "lblAnalysisComfort", "Debt payoff  <  spare income  >  savings", 750, 450, false);
