@@ -61,7 +61,7 @@ namespace DebtManager
 
         public string Title
         {
-            get { return Set ? "Ultimate Debt Manager" : "Ultimate Debt Manager (Evaluation copy)"; }
+            get { return Set ? "Debt Manager" : "Debt Manager (Evaluation copy)"; }
         }
 
         public XmlNode Node(string xpath)

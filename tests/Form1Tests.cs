@@ -112,8 +112,7 @@ namespace DebtManager.Tests
         [Fact]
         public void StartsOnNewFinancesWithTheFourTabs()
         {
-            Assert.EndsWith(" - [New Finances]", _form.Text);
-            Assert.Contains("Evaluation", _form.Text);
+            Assert.Equal("Debt Manager (Evaluation copy) - [New Finances]", _form.Text);
             Assert.Equal(new[] { "summaryTab", "debtTab", "analysisTab", "ratioTab" },
                 Get<TabControl>("tabs").TabPages.Cast<TabPage>().Select(p => p.Name).ToArray());
             Assert.Equal(50, Get<TrackBar>("comfortLevel").Value);
