@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -36,12 +35,12 @@ namespace DebtManager
                 MessageBox.Show(this, "Please enter the account.", "Input Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            if (!float.TryParse(balance.Text, NumberStyles.Currency, CultureInfo.CurrentCulture, out value))
+            if (!NewDebt.ParseMoney(balance.Text, out value))
             {
                 MessageBox.Show(this, "The balance is not a valid amount.", "Input Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            if (!float.TryParse(apr.Text.Trim().TrimEnd('%'), out rate))
+            if (!NewDebt.ParsePercent(apr.Text, out rate))
             {
                 MessageBox.Show(this, "The APR is not a valid percentage.", "Input Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -55,7 +54,7 @@ namespace DebtManager
                 MessageBox.Show(this, "Please enter the source of the income.", "Input Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            if (!float.TryParse(amount.Text, NumberStyles.Currency, CultureInfo.CurrentCulture, out value))
+            if (!NewDebt.ParseMoney(amount.Text, out value))
             {
                 MessageBox.Show(this, "The amount is not a valid amount.", "Input Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;

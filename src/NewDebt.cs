@@ -97,12 +97,12 @@ namespace DebtManager
             return number.Length == 0 ? "" : number + "%";
         }
 
-        private static bool ParseMoney(object text, out float value)
+        internal static bool ParseMoney(object text, out float value)
         {
             return float.TryParse(Convert.ToString(text), NumberStyles.Currency, CultureInfo.CurrentCulture, out value);
         }
 
-        private static bool ParsePercent(object text, out float value)
+        internal static bool ParsePercent(object text, out float value)
         {
             return float.TryParse(Convert.ToString(text).Trim().TrimEnd('%'), out value);
         }
