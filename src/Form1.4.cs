@@ -1210,7 +1210,7 @@ namespace DebtManager {
 
         /// <summary>
         /// Counts the weekdays in the month of today by adding the days before the first full week,
-        /// five per full week, and the days after the last one. The offset argument is not used.
+        /// five per full week, and the weekdays after the last one. The offset argument is not used.
         /// </summary>
         private int DailyIntervalsPerMonth(string offset, DateTime today) {
             int charges = 0;
@@ -1249,13 +1249,16 @@ namespace DebtManager {
                     numberOfBusinessDaysUntilFirstMonday++;
                 } while (beginningOfMonth.DayOfWeek != DayOfWeek.Saturday);
 
+            if (!monday)
+                beginningOfMonth = beginningOfMonth.AddDays(2);
+
             //
             // Find out how many mondays there are
             //
             do {
                 beginningOfMonth = beginningOfMonth.AddDays(7);
                 numberOfWeeklyMondayIntervals++;
-            } while (beginningOfMonth.Day + 7 < numDaysInMonth);
+            } while (beginningOfMonth.Day + 7 <= numDaysInMonth);
 
             //
             // Compute last monday of the month
@@ -1268,7 +1271,7 @@ namespace DebtManager {
             } while (beginningOfMonth.DayOfWeek != DayOfWeek.Sunday);
 
             charges = numberOfBusinessDaysUntilFirstMonday + (numberOfWeeklyMondayIntervals*5) +
-                      numberOfWeekdaysAfterLastMonday;
+                      Math.Min(numberOfWeekdaysAfterLastMonday, 5);
 
             return charges;
         }

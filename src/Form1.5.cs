@@ -10,9 +10,9 @@ namespace DebtManager
     public partial class Form1 : Form
     {
         /// <summary>
-        /// Counts weekdays (Monday to Friday) from today up to the same day next month. It adds
-        /// three parts: the days left in the current week, five for each full week, and the days of
-        /// the last partial week.
+        /// Counts weekdays (Monday to Friday) from today up to and including the same day next
+        /// month. It adds three parts: the days left in the current week, five for each full week,
+        /// and the weekdays of the last partial week.
         /// </summary>
         private int DailyInPeriod(string offset, DateTime today)
         {
@@ -48,17 +48,18 @@ namespace DebtManager
                     weekdays++;
                 }
                 while (date.DayOfWeek != DayOfWeek.Saturday);
+                date = date.AddDays(2.0);
             }
-            // Each 7-day step adds one full week while the date is still in this month or no later
-            // than the same day next month.
+            // date is the Monday of the first full week. Each 7-day step adds one full week while
+            // the next week starts before the week of the same day next month.
             do
             {
                 date = date.AddDays(7.0);
                 fullWeeks++;
             }
-            while ((date.Month == today.Month) || (((date.Month == future.Month) && (date.Day <= future.Day))));
+            while (date.AddDays(7.0) <= future);
             // Walks back from the same day next month to the previous Sunday to count the days of
-            // the last partial week.
+            // the last partial week, of which at most five are weekdays.
             date = future;
             do
             {
@@ -66,7 +67,7 @@ namespace DebtManager
                 partialWeekDays++;
             }
             while (date.DayOfWeek != DayOfWeek.Sunday);
-            result = (weekdays + (fullWeeks * 5)) + partialWeekDays;
+            result = (weekdays + (fullWeeks * 5)) + Math.Min(partialWeekDays, 5);
             return result;
         }
 
@@ -214,16 +215,16 @@ namespace DebtManager
         }
 
         /// <summary>
-        /// Returns 1 when the date three months from today is in a quarter month of offset, and the
-        /// offset day is not after that date's day.
+        /// Returns 1 when a quarterly date of offset falls in the rest of this month from today
+        /// onward, or in next month up to the same day as today.
         /// </summary>
         private int QuarterlyInPeriod(string offset, DateTime today)
         {
             DateTime future = new DateTime(today.Year, today.Month, today.Day);
-            future = future.AddMonths(3);
+            future = future.AddMonths(1);
             DateTime offset_date = DateTime.Parse(offset);
             int dif = Math.Abs((future.Month - offset_date.Month));
-            if ((dif % 3 == 0) && (offset_date.Day <= future.Day))
+            if (((dif % 3 == 0) && (offset_date.Day <= future.Day)) || ((Math.Abs(today.Month - offset_date.Month) % 3 == 0) && (offset_date.Day >= today.Day)))
             {
                 return 1;
             }
@@ -297,10 +298,10 @@ namespace DebtManager
             }
             else
             {
-                span = today - offset_date;
-                // Reached when offset is today or later. This branch returns 1 only when the date
-                // differs from today by less than a whole day.
-                if (span.Days == 0)
+                span = future - offset_date;
+                // Reached when offset is today or later: 1 when it is no later than the same day
+                // next month.
+                if (span.Days >= 0)
                 {
                     return 1;
                 }

@@ -117,8 +117,9 @@ namespace DebtManager.Tests
         [InlineData("BiWeeklyInPeriod", "1/2/2015", 3)]
         [InlineData("QuarterlyIntervals", "12/5/2014", 1)]
         [InlineData("QuarterlyIntervals", "1/5/2015", 0)]
-        [InlineData("QuarterlyInPeriod", "12/5/2014", 1)]
-        [InlineData("QuarterlyInPeriod", "12/15/2014", 0)]
+        [InlineData("QuarterlyInPeriod", "12/5/2014", 0)]
+        [InlineData("QuarterlyInPeriod", "12/15/2014", 1)]
+        [InlineData("QuarterlyInPeriod", "4/5/2015", 1)]
         [InlineData("AnnualIntervals", "3/20/2010", 1)]
         [InlineData("AnnualIntervals", "4/1/2015", 0)]
         [InlineData("AnnualInPeriod", "3/20/2010", 1)]
@@ -126,9 +127,23 @@ namespace DebtManager.Tests
         [InlineData("AnnualInPeriod", "3/5/2015", 0)]
         [InlineData("OneTimeInterval", "3/31/2015", 1)]
         [InlineData("OneTimeInterval", "3/31/2014", 0)]
+        [InlineData("OneTimeInPeriod", "3/20/2015", 1)]
         public void IntervalCountsFollowTheCalendar(string rule, string offset, int expected)
         {
             Assert.Equal(expected, (int)TestUtil.Call(_form, rule, offset, Tue));
+        }
+
+        [Fact]
+        public void WeekdayCountsMatchTheCalendarOnEveryDay()
+        {
+            Func<DateTime, DateTime, int> weekdays = (from, to) => Enumerable.Range(0, (to - from).Days + 1)
+                .Count(i => from.AddDays(i).DayOfWeek != DayOfWeek.Saturday && from.AddDays(i).DayOfWeek != DayOfWeek.Sunday);
+            for (DateTime day = new DateTime(2015, 1, 1); day.Year < 2017; day = day.AddDays(1))
+            {
+                DateTime first = new DateTime(day.Year, day.Month, 1);
+                Assert.Equal(weekdays(day, day.AddMonths(1)), (int)TestUtil.Call(_form, "DailyInPeriod", "", day));
+                Assert.Equal(weekdays(first, first.AddMonths(1).AddDays(-1)), (int)TestUtil.Call(_form, "DailyIntervalsPerMonth", "", day));
+            }
         }
 
         [Fact]
