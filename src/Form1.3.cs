@@ -76,9 +76,8 @@ namespace DebtManager
                 DateTime monthToCompute = today.AddMonths(month);
                 ComputeMonthlySummaryGraph(monthToCompute, ref simDebts, ref simAssets, ref incomeItems, ref expenseItems, ref creditCardExpenseItems, ref debtPoints, ref creditPoints, ref sixMonth, ref oneYear, ref noSolutionMonths, ref withdrawalMonths, ref insufficientIncomeMonths, ref noEscrowMonths, ref errorMonths, ref warningMonths, out previousDebtMonths);
             }
-            // After a break at loop index k, month becomes k + 1. If all 100 months run, it
-            // becomes 101. This value is the "of {1}" total shown in the score card messages.
-            month++;
+            // month is now the number of months simulated, the "of {1}" total shown in the score
+            // card messages.
 
             ///////////////////////////////////////////////////////////////////////
             //
@@ -847,9 +846,9 @@ namespace DebtManager
                     float minAmount = float.Parse(debt.Attributes["min"].Value);
 
                     // For an unsolved month, minimums are paid in document order until the cushion
-                    // runs out. Later debts then receive zero, and the cushion is never allowed to
-                    // go below zero.
-                    minAmount = System.Math.Min(minAmount, totalMonthlyNetCushion);
+                    // runs out. Later debts then receive zero, and neither a payment nor the
+                    // cushion is allowed to go below zero.
+                    minAmount = System.Math.Max(System.Math.Min(minAmount, totalMonthlyNetCushion), 0);
                     totalMonthlyNetCushion -= minAmount;
 
                     if (totalMonthlyNetCushion < 0)

@@ -280,6 +280,7 @@ namespace DebtManager {
                 // attributes, which is harmless because only its children are read.
                 debts1 = newDebts.CloneNode(true);
                 newDebts.RemoveAll();
+                today = newToday;
             } while (debts1.HasChildNodes);
 
             return projectedDebtFreeDate;
@@ -793,7 +794,7 @@ namespace DebtManager {
                 balance += item.contribution - item.withdrawal;
 
                 // update asset balance
-                XmlNode asset = assets.SelectSingleNode("/asset[@id='" + item.id + "']");
+                XmlNode asset = assets.SelectSingleNode("./asset[@id='" + item.id + "']");
 
                 asset.Attributes["balance"].Value = balance.ToString();
 
@@ -832,14 +833,14 @@ namespace DebtManager {
                     balance -= withdrawal;
                     withdrawal = 0.0f;
 
-                    XmlNode asset = assets.SelectSingleNode("/asset[@id='" + id + "']");
+                    XmlNode asset = assets.SelectSingleNode("./asset[@id='" + id + "']");
 
                     asset.Attributes["balance"].Value = balance.ToString();
                     break;
                 }
                 withdrawal -= balance;
 
-                XmlNode asset1 = assets.SelectSingleNode("/asset[@id='" + id + "']");
+                XmlNode asset1 = assets.SelectSingleNode("./asset[@id='" + id + "']");
 
                 asset1.Attributes["balance"].Value = "0.00";
             } // foreach
@@ -880,9 +881,9 @@ namespace DebtManager {
                 TimeSpan span = date - today;
                 // Only whole intervals count, for example 95 days / 30 = 3.
                 float intervals = ((int) span.TotalDays)/intervalDays;
-                // Balance after n payments: b(1+r)^n - p((1+r)^n - 1)/r. A zero APR makes r zero
-                // and the result NaN.
-                float u = balance*(float) Math.Pow(1.0f + apr_per_period, intervals) - minPayment/apr_per_period*
+                // Balance after n payments: b(1+r)^n - p((1+r)^n - 1)/r, or b - pn at a zero APR.
+                float u = apr_per_period == 0.0f ? balance - minPayment*intervals :
+                          balance*(float) Math.Pow(1.0f + apr_per_period, intervals) - minPayment/apr_per_period*
                           ((float) Math.Pow(1.0f + apr_per_period, intervals) - 1.0f);
 
                 //
@@ -944,12 +945,12 @@ namespace DebtManager {
                     if (firstItem)
                         payment += reminderAmount;
 
-                    float u = balance*(float) Math.Pow(1.0f + apr_per_period_local, intervals) -
+                    float u = apr_per_period_local == 0.0f ? balance - payment*intervals :
+                              balance*(float) Math.Pow(1.0f + apr_per_period_local, intervals) -
                               payment/apr_per_period_local*
                               ((float) Math.Pow(1.0f + apr_per_period_local, intervals) - 1.0f);
-                    // An item is dropped only when its projected balance is exactly zero. A
-                    // negative value is stored as a new balance.
-                    if (u == 0.0f) {
+                    // An item is dropped once its projected balance reaches zero.
+                    if (u <= 0.0f) {
                         reminderAmount += entry.Value.interest;
                         itemsParentNode.RemoveChild(ccItem);
                     }
@@ -1183,7 +1184,7 @@ namespace DebtManager {
                             balance = ccBalance - (ccBalance * (float)Math.Pow(1.0f + apr / interval, numberOfPayments) -
                                             payment / (apr / interval) *
                                             ((float)Math.Pow(1.0f + apr / interval, numberOfPayments) - 1.0f));
-                                price += monthlyMin * numberOfPayments - balance;
+                                price += payment * numberOfPayments - balance;
                             }
                             else
                             {

@@ -609,6 +609,7 @@ namespace DebtManager
                     else
                     {
                         float minPayment = float.Parse(node.Attributes["min"].Value);
+                        newMinimums = minPayment;
                         float payOff = minPayment - AssignedCCExpenseOnCreditCard(name);
                         row.Cells[1].Value = CurrencyFormat(minPayment - payOff);
                         row.Cells[2].Value = CurrencyFormat(minPayment);
@@ -632,9 +633,7 @@ namespace DebtManager
                     }
                     float expenseValue = CCExpenseValue(name);
                     XmlNode item = minimumsNode.SelectSingleNode("./debt[@id = '" + uid + "']");
-                    // newMinimums is only set in the branch above, so debts handled before the
-                    // matched one are projected with zero payment, and debts after it reuse its
-                    // raised payment.
+                    // Each debt is projected with the payment its row shows.
                     NewBalance(ref item, today, newMinimums, expenseValue);
                     AddUpdatePredictedDebtItem(item, uid);
                 }

@@ -130,6 +130,9 @@ namespace DebtManager.Tests
             Assert.Equal(new[] { "Checking", "Savings" }, Column("results", 0).OrderBy(x => x).ToArray());
             Assert.Equal(4, Get<DataGridView>("currentScoreCard").Rows.Count);
             Assert.NotEqual("N/A", Get<Label>("lblCurrentGrade").Text);
+            // The loan, which the spare income does not go to, is projected with its own payment.
+            XmlNode loan = TestUtil.Field<Refactor>(_form, "_base").Node("./finances/projected/debts/debt[payee='Car loan']");
+            Assert.Equal(5000 * (1 + .07 / 12) - 200, float.Parse(loan.Attributes["balance"].Value), 2);
         }
         [Fact]
         public void ComfortSliderMovesTheSplitAndTheAnalysisSlider()
@@ -152,6 +155,18 @@ namespace DebtManager.Tests
             Assert.Contains(Get<ZedGraphControl>("creditChart").GraphPane.CurveList, c => c.Label.Text == "Savings");
             Assert.NotEmpty(Get<DataGridView>("scoreCard").Rows);
             Assert.NotEqual("N/A", Get<Label>("lblGrade").Text);
+        }
+
+        [Fact]
+        public void AnalysisOfUnsolvableMonthsPaysNoNegativeMinimumAndCountsEachMonthOnce()
+        {
+            Enter(_form, "NewDebt_UpdateData", new NewDebtArgs(), Loan("Car loan", 5000, 200, 12));
+            Enter(_form, "NewIncome_UpdateData", new NewCreditArgs(), Income("Salary", 1000));
+            Enter(_form, "NewExpense_UpdateData", new NewExpenseArgs(), ExpenseOn("Rent", 1500, ""));
+            TestUtil.Call(_form, "tabs_Selecting", Get<TabControl>("tabs"), new TabControlCancelEventArgs(Get<TabPage>("analysisTab"), 2, false, TabControlAction.Selecting));
+            // Income is $500 short of the rent: the loan is paid nothing, not minus $500.
+            Assert.Equal(5050, Get<ZedGraphControl>("debtChart").GraphPane.CurveList["Car loan"].Points[0].Y, 2);
+            Assert.Equal("No solution found for 100 months of 100.", Get<DataGridView>("scoreCard").Rows[0].Cells[1].Value);
         }
 
         [Fact]

@@ -173,7 +173,8 @@ namespace DebtManager.Tests
         [Fact]
         public void SavingsProjectionDrainsAnAccountToZeroNotBelow()
         {
-            XmlNode assets = Form1Tests.Xml(Reserves).CloneNode(true);
+            // The reserves node as it stands in its document.
+            XmlNode assets = Form1Tests.Xml(Reserves);
             Hashtable points = new Hashtable { { "Checking", new PointPairList() }, { "Savings", new PointPairList() } };
             object[] args = { assets, Tue, 300f, 0f, points };
             Invoke("ComputeSavings", 5, args);
@@ -182,6 +183,18 @@ namespace DebtManager.Tests
             Assert.Equal(0f, balances[0]);
             Assert.Equal(500f + 500f * .02f / 12f - 200f, balances[1], 3);
             Assert.All(balances, b => Assert.True(b >= 0));
+        }
+
+        [Fact]
+        public void FutureBalanceOfAZeroAprLoanAndOfAPaidOffCard()
+        {
+            XmlNode loan = Form1Tests.Loan("Family loan", 1200, 100, 0);
+            object[] args = { loan, Tue.AddDays(150), Tue, 0f };
+            Assert.Equal(700f, float.Parse(((XmlNode)Invoke("ComputeFutureBalance", 4, args)).Attributes["balance"].Value));
+
+            args = new object[] { Form1Tests.Card("Visa", 100, 60, 18), Tue.AddDays(150), Tue, 0f };
+            Assert.Null(Invoke("ComputeFutureBalance", 4, args));
+            Assert.Equal(60f, (float)args[3]);
         }
 
         [Fact]
