@@ -843,13 +843,15 @@ namespace DebtManager
 			_dgvPrinter.IncrCurrentY(6);
 			
 			//expenses
-			g.DrawImageUnscaled(expenseRatio.GraphPane.GetImage(),new Point(80,(int)_dgvPrinter.CurrentYPos));
+			using(Image image = expenseRatio.GraphPane.GetImage())
+				g.DrawImageUnscaled(image,new Point(80,(int)_dgvPrinter.CurrentYPos));
 			_dgvPrinter.IncrCurrentY(expenseRatio.Height);
 			_dgvPrinter.IncrCurrentY(6);
 			
 			//debt payments
 			_dgvPrinter.IncrCurrentY(6);
-			g.DrawImageUnscaled(debtRatio.GraphPane.GetImage(),new Point(80,(int)_dgvPrinter.CurrentYPos));
+			using(Image image = debtRatio.GraphPane.GetImage())
+				g.DrawImageUnscaled(image,new Point(80,(int)_dgvPrinter.CurrentYPos));
 			_dgvPrinter.IncrCurrentY(debtRatio.Height);
 			_dgvPrinter.IncrCurrentY(6);
 		}

@@ -24,13 +24,15 @@ namespace DebtManager
                 PrintSectionHeader( g, lblFutureAnalysis );
                 _dgvPrinter.IncrCurrentY( 6 );
 
-                g.DrawImageUnscaled( debtChart.GraphPane.GetImage(), new Point(80, (int)_dgvPrinter.CurrentYPos) );
+                using ( Image image = debtChart.GraphPane.GetImage() )
+                    g.DrawImageUnscaled( image, new Point(80, (int)_dgvPrinter.CurrentYPos) );
                 _dgvPrinter.IncrCurrentY( debtChart.Height );
 
                 _dgvPrinter.IncrCurrentY( 6 );
                 _dgvPrinter.IncrCurrentY( 6 );
 
-                g.DrawImageUnscaled( creditChart.GraphPane.GetImage(), new Point( 80, (int)_dgvPrinter.CurrentYPos ) );
+                using ( Image image = creditChart.GraphPane.GetImage() )
+                    g.DrawImageUnscaled( image, new Point( 80, (int)_dgvPrinter.CurrentYPos ) );
                 _dgvPrinter.IncrCurrentY( creditChart.Height );
 
                 _dgvPrinter.IncrCurrentY( 6 );
@@ -83,6 +85,8 @@ namespace DebtManager
                             return true; 
                         }
                     }
+                    // The list is done: a continued page skips it.
+                    _currentWarning = ci.Points.Count;
                 }
             }
 

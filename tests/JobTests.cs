@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
@@ -203,11 +204,10 @@ namespace DebtManager.Tests
             Assert.Equal(new[] { 2, 2, 1, 2 }, Sizes(_form));
         }
 
-        [Fact]
-        public void PrintHandlersDrawTheThreeReportPages()
+        // Prints the report through the print handlers, set up as printPreviewToolStripMenuItem_Click
+        // and SetupPrinting do, less the dialog; returns the previewed pages.
+        PreviewPageInfo[] Preview()
         {
-            F.EnterFinances(_form, "Visa");
-            // Set up as printPreviewToolStripMenuItem_Click and SetupPrinting do, less the dialog.
             PrintDocument doc = new PrintDocument();
             doc.DefaultPageSettings.Margins = new Margins(40, 40, 40, 40);
             doc.BeginPrint += (s, e) => TestUtil.Call(_form, "_printDocument_BeginPrint", s, e);
@@ -219,9 +219,46 @@ namespace DebtManager.Tests
             PreviewPrintController preview = new PreviewPrintController();
             doc.PrintController = preview;
             doc.Print();
-            Assert.Equal(3, preview.GetPreviewPageInfo().Length);
+            return preview.GetPreviewPageInfo();
+        }
+
+        [Fact]
+        public void PrintHandlersDrawTheThreeReportPages()
+        {
+            F.EnterFinances(_form, "Visa");
+            Assert.Equal(3, Preview().Length);
             // Page 3 drew the four lists' headers and rows.
-            Assert.True(printer.CurrentYPos >= 40 + Lists.Select(g => Get<DataGridView>(_form, g)).Sum(g => g.ColumnHeadersHeight + g.Rows.Count * g.RowTemplate.Height));
+            Assert.True(Get<DataGridViewPrinter>(_form, "_dgvPrinter").CurrentYPos >= 40 + Lists.Select(g => Get<DataGridView>(_form, g)).Sum(g => g.ColumnHeadersHeight + g.Rows.Count * g.RowTemplate.Height));
+        }
+
+        [Fact]
+        public void ContinuedAnalysisPagesGoOnWithTheErrorMonthsAlone()
+        {
+            Debt(F.Loan("Car loan", 5000, 200, 12));
+            F.Enter(_form, "NewIncome_UpdateData", new NewCreditArgs(), F.Income("Salary", 1000));
+            F.Enter(_form, "NewExpense_UpdateData", new NewExpenseArgs(), F.ExpenseOn("Rent", 1100, ""));
+            F.Enter(_form, "NewAsset_UpdateData", new NewAssetArgs(), F.Asset("Bank", 500, 1));
+            TestUtil.Call(_form, "tabs_Selecting", null, new TabControlCancelEventArgs(Get<TabPage>(_form, "analysisTab"), 2, false, TabControlAction.Selecting));
+            ZedGraph.CurveList bars = Get<ZedGraph.ZedGraphControl>(_form, "creditChart").GraphPane.CurveList;
+            Assert.Equal(new[] { "Error months", "Warning months" }, bars.Skip(bars.Count - 2).Select(c => c.Label.Text));
+
+            PreviewPageInfo[] pages = Preview();
+            Assert.True(pages.Length > 3);
+            // Each continued page between the analysis page and the lists holds one section, the
+            // error months, under one blue rule.
+            foreach (PreviewPageInfo page in pages.Skip(2).Take(pages.Length - 3))
+            {
+                Bitmap image = (Bitmap)page.Image;
+                Assert.Equal(1, Enumerable.Range(0, image.Height).Count(y => image.GetPixel(image.Width / 2, y).ToArgb() == Color.SteelBlue.ToArgb()));
+            }
+        }
+
+        [Fact]
+        public void PrintMenuSendsTheReportToThePrinter()
+        {
+            F.EnterFinances(_form, "Visa");
+            Run(_form, "printToolStripMenuItem_Click", f => f.DialogResult = DialogResult.OK);
+            Assert.Equal(3, Get<int>(_form, "_currentPage"));
         }
 
         [Fact]
