@@ -730,6 +730,7 @@ namespace DebtManager
             XmlNode debt = this._base.Node("./finances/debts/debt[@id='" + uid + "']");
             dialog.LoadData(debt);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         private void AddIncome(object sender, EventArgs e)
@@ -737,6 +738,7 @@ namespace DebtManager
             NewCredit dialog = new NewCredit();
             dialog.UpdateData += new EventHandler<NewCreditArgs>(this.NewIncome_UpdateData);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         /// <summary>
@@ -809,6 +811,7 @@ namespace DebtManager
             XmlNode income = this._base.Node("//income/income[@id='" + uid + "']");
             credit.LoadData(income);
             credit.ShowDialog(this);
+            credit.Dispose();
         }
 
         /// <summary>
@@ -862,6 +865,7 @@ namespace DebtManager
             NewExpense dialog = new NewExpense(this._base.Nodes("./finances/debts/debt[count(items/item) > 0]"));
             dialog.UpdateData += new EventHandler<NewExpenseArgs>(this.NewExpense_UpdateData);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         /// <summary>
@@ -973,6 +977,7 @@ namespace DebtManager
             XmlNode expense = this._base.Node("//expenses/expense[@id='" + uid + "']");
             dialog.LoadData(expense);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         private void AddAssets(object sender, EventArgs e)
@@ -980,6 +985,7 @@ namespace DebtManager
             NewAsset dialog = new NewAsset();
             dialog.UpdateData += new EventHandler<NewAssetArgs>(this.NewAsset_UpdateData);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         /// <summary>
@@ -1090,6 +1096,7 @@ namespace DebtManager
             XmlNode asset = this._base.Node("//reserves/asset[@id='" + uid + "']");
             dialog.LoadData(asset);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         /// <summary>

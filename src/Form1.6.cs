@@ -677,6 +677,7 @@ namespace DebtManager
 				preview.WindowState = FormWindowState.Maximized;
 				preview.Document = _printDocument;
 				preview.ShowDialog();
+				preview.Dispose();
 			}
 		}
 

@@ -226,6 +226,7 @@ namespace DebtManager
                 ImportExport frm = new ImportExport();
                 frm.LoadData( true, filename, _base.Contents );
                 frm.ShowDialog( this );
+                frm.Dispose();
             }
         }
 
@@ -239,6 +240,7 @@ namespace DebtManager
                 frm.UpdateData += new EventHandler<IOArgs>( ImportExport_UpdateData );
                 frm.LoadData( false, filename, "" );
                 frm.ShowDialog( this );
+                frm.Dispose();
             }
         }
 

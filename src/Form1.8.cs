@@ -121,6 +121,7 @@ namespace DebtManager
             NewDebt dialog = new NewDebt();
             dialog.UpdateData += new EventHandler<NewDebtArgs>(this.NewDebt_UpdateData);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         /// <summary>
