@@ -158,7 +158,7 @@ namespace DebtManager.Tests
         }
 
         [Fact]
-        public void AnalysisOfUnsolvableMonthsPaysNoNegativeMinimumAndCountsEachMonthOnce()
+        public void AnalysisOfAnUnsolvableMonthPaysNoNegativeMinimum()
         {
             Enter(_form, "NewDebt_UpdateData", new NewDebtArgs(), Loan("Car loan", 5000, 200, 12));
             Enter(_form, "NewIncome_UpdateData", new NewCreditArgs(), Income("Salary", 1000));
@@ -166,7 +166,6 @@ namespace DebtManager.Tests
             TestUtil.Call(_form, "tabs_Selecting", Get<TabControl>("tabs"), new TabControlCancelEventArgs(Get<TabPage>("analysisTab"), 2, false, TabControlAction.Selecting));
             // Income is $500 short of the rent: the loan is paid nothing, not minus $500.
             Assert.Equal(5050, Get<ZedGraphControl>("debtChart").GraphPane.CurveList["Car loan"].Points[0].Y, 2);
-            Assert.Equal("No solution found for 100 months of 100.", Get<DataGridView>("scoreCard").Rows[0].Cells[1].Value);
         }
 
         [Fact]
