@@ -3,8 +3,6 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using System.Xml.XPath;
-using System.Security.Cryptography;
 using ZedGraph;
 
 namespace DebtManager

@@ -1,9 +1,7 @@
 namespace DebtManager
 {
-    using Microsoft.Win32;
     using System;
     using System.Reflection;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     using System.Xml;
 

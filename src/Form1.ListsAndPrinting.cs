@@ -1,12 +1,8 @@
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Xml;
-using System.Xml.Schema;
-using System.Xml.XPath;
 using ZedGraph;
-using System.Security.Policy;
 using System.Drawing.Printing;
 using Label = System.Windows.Forms.Label;
 namespace DebtManager

@@ -1,12 +1,10 @@
 using System;
-using System.Linq;
 using System.Xml;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.IO;
 using System.Drawing;
 using ZedGraph;
-using System.Security.Cryptography;
 using Label = System.Windows.Forms.Label;
 
 namespace DebtManager

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml;
 
 using ZedGraph;
-using System.Security.Cryptography;
 
 #endregion
 

@@ -1,10 +1,8 @@
 using System;
-using System.IO.Compression;
 using System.Xml;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using System.Security.Cryptography;
 using ZedGraph;
 
 namespace DebtManager
