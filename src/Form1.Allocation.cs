@@ -575,9 +575,7 @@ namespace DebtManager {
 
             payoffPeriod = float.MaxValue;
             foreach (XmlNode debt in nodeList)
-                if (!excludeCC || !excludeCC || debt.SelectNodes("./items/item").Count == 0) {
-                    string payee = debt.SelectSingleNode("payee").InnerText;
-
+                if (!excludeCC || debt.SelectNodes("./items/item").Count == 0) {
                     if (EffectiveAPR(debt, today) > oppsRate) {
                         float period = PayOffPeriod(debt, today, extra);
 
@@ -667,7 +665,6 @@ namespace DebtManager {
             } // foreach
 
             foreach (KeyValuePair<float, savingsAccount> entry in assetList) {
-                string id2 = entry.Value.id;
                 float balance2 = entry.Value.value;
                 savingsAccount item = entry.Value;
 
@@ -691,8 +688,6 @@ namespace DebtManager {
             assetList.Clear();
             // Apply the desciding position contribution to the position list (descSortedList
             foreach (KeyValuePair<float, savingsAccount> entry in descSortedList) {
-                string id = entry.Value.id;
-                float balance = entry.Value.value;
                 savingsAccount item = entry.Value;
 
                 // The whole contribution goes to the first account in this order, and every other
@@ -802,7 +797,7 @@ namespace DebtManager {
                 PointPairList balancePoints = (PointPairList) creditPoints[item.name];
 
                 balancePoints.Add(
-                    today.ToOADate(), (double) balance, item.name + " balance of " + CurrencyFormat(balance) + " at "
+                    today.ToOADate(), balance, item.name + " balance of " + CurrencyFormat(balance) + " at "
                                                         + today.ToString("MMM-yyyy"));
             } // foreach
         }
@@ -814,7 +809,6 @@ namespace DebtManager {
             DuplicateSortedList<float, savingsAccount> assetList = new DuplicateSortedList<float, savingsAccount>();
 
             foreach (XmlNode asset in assets) {
-                string account = asset.SelectSingleNode("account").InnerText;
                 float apr = float.Parse(asset.Attributes["apr"].Value);
                 float balance = float.Parse(asset.Attributes["balance"].Value);
                 savingsAccount item = new savingsAccount();

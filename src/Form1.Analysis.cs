@@ -20,8 +20,8 @@ namespace DebtManager
             //
             ///////////////////////////////////////////////////////////////////////
 
-            XmlNode simDebts = (XmlNode)debts.CloneNode(true);
-            XmlNode simAssets = (XmlNode)assets.CloneNode(true);
+            XmlNode simDebts = debts.CloneNode(true);
+            XmlNode simAssets = assets.CloneNode(true);
             Hashtable debtPoints = new Hashtable();
             Hashtable creditPoints = new Hashtable();
             PointPairList sixMonth = new PointPairList();
@@ -497,7 +497,7 @@ namespace DebtManager
             float currentEscrow = 0;
             float assetValue = TotalAssets(simAssets);
             float minPayments = CurrentMinPayments(simDebts);
-            float otherExpenses = TotalMonthlyExpenses(expenseItems, today, "");;
+            float otherExpenses = TotalMonthlyExpenses(expenseItems, today, "");
             float escrowExpense = TotalMonthlyEscrowExpenses(expenseItems, today, ref currentEscrow);
             float ccEscrowExpense = 0;
             TotalMonthlyEscrowExpenses(creditCardExpenseItems, today, ref ccEscrowExpense);
@@ -528,7 +528,7 @@ namespace DebtManager
 
             // This snapshot of the debts is taken before card expenses are allocated. Branches
             // that re-allocate card expenses restore the debts from it.
-            XmlNode simDebtsWithCC = (XmlNode)debts.CloneNode(true);
+            XmlNode simDebtsWithCC = debts.CloneNode(true);
 
             bool allocationAssigned = false;
             float unallocatedCCExpense = AllocateCCExpense(creditCardExpenseItems, today, savingsContribution, ref allocationAssigned, true);
@@ -607,7 +607,7 @@ namespace DebtManager
                         // The debts are reverted to their state before allocation and card
                         // expenses are re-applied, so the card balances grow by the spending that
                         // was not allocated.
-                        debts = (XmlNode)simDebtsWithCC.CloneNode(true);
+                        debts = simDebtsWithCC.CloneNode(true);
                         AssignCCExpenseToCreditCardMinPayments(debts);
 
                         warningMonths.Add(today.ToOADate(), 1, "Solution required credit card balance growth of " + CurrencyFormat(unallocatedCCExpense) + " for " + today.ToString("MMM-yyyy"));
@@ -624,7 +624,7 @@ namespace DebtManager
                         // assign what’s left over to cc expenses 
                         float leftOver = negative - (totalMonthlyNetMinusCushion + minPayments) + monthlyGross;
                         AllocateCCExpense(creditCardExpenseItems, today, leftOver, ref allocationAssigned, true);
-                        debts = (XmlNode)simDebtsWithCC.CloneNode(true);
+                        debts = simDebtsWithCC.CloneNode(true);
                         AssignCCExpenseToCreditCardMinPayments(debts);
                     }
                     else if (escrowExpense >= neededIncome)
@@ -724,7 +724,7 @@ namespace DebtManager
 
                 float completionPercentage = float.MinValue;
                 string idConsumed = string.Empty;
-                XmlNode duplicateDebts = (XmlNode)debts.CloneNode(true);
+                XmlNode duplicateDebts = debts.CloneNode(true);
 
                 // Debts are allocated repeatedly on a scratch clone. A result of 1 or 0 is treated
                 // as a debt paid off this month. That debt is removed from the clone and its freed

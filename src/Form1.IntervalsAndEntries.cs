@@ -15,7 +15,6 @@ namespace DebtManager
         private int DailyInPeriod(string offset, DateTime today)
         {
             int result = 0;
-            int month = today.Month;
             bool weekday = false;
             int weekdays = 0;
             int fullWeeks = 0;
@@ -154,9 +153,9 @@ namespace DebtManager
             // Jan 2015 and 1 Mar 2015, the span is 58 days and 58/14 rounds up to 5. That gives 2
             // Jan plus 70 days, which is 13 Mar. A negative span, meaning offset after the 1st,
             // rounds toward zero and steps backward.
-            int startup = (int)Math.Ceiling((float)(iDif / 14f));
+            int startup = (int)Math.Ceiling(iDif / 14f);
             int count = 1;
-            date = offset_date.AddDays((double)(startup * 14));
+            date = offset_date.AddDays(startup * 14);
             // The first step is taken before the month test, so the loop's extra count is removed
             // on return. In the example, 27 Mar raises the count to 2 and 10 Apr to 3, and 2 is
             // returned for 13 and 27 Mar.
@@ -180,9 +179,9 @@ namespace DebtManager
             DateTime offset_date = DateTime.Parse(offset);
             TimeSpan span = today - offset_date;
             int iDif = span.Days;
-            int startup = (int)Math.Ceiling((float)(iDif / 14f));
+            int startup = (int)Math.Ceiling(iDif / 14f);
             int count = 1;
-            date = offset_date.AddDays((double)(startup * 14));
+            date = offset_date.AddDays(startup * 14);
             do
             {
                 date = date.AddDays(14.0);
@@ -288,7 +287,7 @@ namespace DebtManager
             TimeSpan span = today - offset_date;
             if (span.Days > 0)
             {
-                span = (TimeSpan)(future - offset_date);
+                span = future - offset_date;
                 if (span.Days <= 0)
                 {
                     return 1;
@@ -635,7 +634,6 @@ namespace DebtManager
         private float TotalPeriodEscrowExpenses(XmlNodeList expenses, DateTime today, ref float currentMonthValue)
         {
             float intervalValue = 0f;
-            int month = today.Month;
             foreach (XmlNode expense in expenses)
             {
                 float w = 0f;

@@ -47,7 +47,7 @@ namespace DebtManager
 			// exit save prompt still appears.
 			_updated = true;
 			if(oNode!=null)
-				oNode = _base.Node("./finances/debts").RemoveChild(oNode);
+				_base.Node("./finances/debts").RemoveChild(oNode);
 			DeleteItemFromGrid(ref debtList, uid);
 			//remove the listitem on the top-level menu tree.
 			if(updateDebtItemToolStripMenuItem.DropDownItems.ContainsKey(uid))
@@ -130,7 +130,7 @@ namespace DebtManager
 			_updated = true;
 			XmlNode oNode = _base.Node("//income/income[@id = '"+uid+"']");
 			if(oNode!=null)
-				oNode = _base.Node("//income").RemoveChild(oNode);
+				_base.Node("//income").RemoveChild(oNode);
 			DeleteItemFromGrid(ref incomeList, uid);
 			if(updateIncomeToolStripMenuItem.DropDownItems.ContainsKey(uid))
 			{
@@ -184,7 +184,7 @@ namespace DebtManager
 			_updated = true;
 			XmlNode oNode = _base.Node("//expenses/expense[@id = '"+uid+"']");
 			if(oNode!=null)
-				oNode = _base.Node("//expenses").RemoveChild(oNode);
+				_base.Node("//expenses").RemoveChild(oNode);
 			DeleteItemFromGrid(ref expenseList, uid);
 			if(updateExpenseToolStripMenuItem.DropDownItems.ContainsKey(uid))
 			{
@@ -255,7 +255,7 @@ namespace DebtManager
 			_updated = true;
 			XmlNode oNode = _base.Node("//reserves/asset[@id = '"+uid+"']");
 			if(oNode!=null)
-				oNode = _base.Node("//reserves").RemoveChild(oNode);
+				_base.Node("//reserves").RemoveChild(oNode);
 			DeleteItemFromGrid(ref assetList, uid);
 			if(updateAssetToolStripMenuItem.DropDownItems.ContainsKey(uid))
 			{
@@ -650,9 +650,8 @@ namespace DebtManager
 			// Copies the analysis value to the summary slider and stores it on the finances
 			// element, so it is kept when the document is saved.
 			comfortLevel.Value = analysisComfortLevel.Value;
-			XmlNode user = _base.Node("./finances");
-			XmlElement elem = ((XmlElement)(user));
-			elem.SetAttribute("analysis",analysisComfortLevel.Value.ToString());
+			XmlElement finances = (XmlElement)_base.Node("./finances");
+			finances.SetAttribute("analysis",analysisComfortLevel.Value.ToString());
 			_updated = true;
 			tabs.SelectTab("summaryTab");
 		}

@@ -76,7 +76,7 @@ namespace DebtManager
                             // Stores the index of the line that did not fit, so the next page
                             // starts with it. For example, with 50 lines and room for 30, the
                             // index becomes 30 and true asks for another page.
-                            _currentWarning = i++;
+                            _currentWarning = i;
                             _extraPages++;   
                             // Returning true means more pages are needed. _extraPages counts each
                             // page added this way.
@@ -119,7 +119,7 @@ namespace DebtManager
                         {
                             // Works the same as the first list: the next page resumes at this
                             // index.
-                            _currentError = i++;
+                            _currentError = i;
                             _extraPages++;
                             return true;
                         }
@@ -204,7 +204,6 @@ namespace DebtManager
         private void ExportFile( object sender, EventArgs e )
         {
             SaveFileDialog fd = new SaveFileDialog();
-            fd = new SaveFileDialog();
             fd.FileOk += new System.ComponentModel.CancelEventHandler( this.ExportFile_FileOk );
             fd.InitialDirectory = DataPath;
             fd.FileName = Path.GetFileNameWithoutExtension( _fileName ) + ".exportdebt";
@@ -307,7 +306,7 @@ namespace DebtManager
                     XmlNode nodeFinances = _base.Node( "./finances" );
                     // A missing analysis attribute falls back to half the maximum (100 gives 50).
                     // A value that is not an integer makes int.Parse throw.
-                    comfortLevel.Value = ( (XmlElement)nodeFinances ).Attributes["analysis"] == null ? comfortLevel.Maximum / 2 : int.Parse( ( (XmlElement)nodeFinances ).Attributes["analysis"].Value );
+                    comfortLevel.Value = nodeFinances.Attributes["analysis"] == null ? comfortLevel.Maximum / 2 : int.Parse( nodeFinances.Attributes["analysis"].Value );
                 }
 
             }

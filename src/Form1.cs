@@ -181,8 +181,8 @@ namespace DebtManager
             {
                 // Names are swapped: the expense ratio holds payments over income, and the debt
                 // ratio holds expenses over income.
-                monExpenseRatio = (float)(monthPaymentTotal / monthIncomeTotal);
-                monDebtRatio = (float)(monthExpenseTotal / monthIncomeTotal);
+                monExpenseRatio = monthPaymentTotal / monthIncomeTotal;
+                monDebtRatio = monthExpenseTotal / monthIncomeTotal;
             }
 
             monthlyExpenses.Text = CurrencyFormat(monthExpenseTotal);
@@ -443,7 +443,6 @@ namespace DebtManager
                     dataRow.Cells[2].Value = CurrencyFormat(minPayment);
                     dueDate = DateTime.Parse(debt.Attributes["dueDate"].Value);
                     dataRow.Cells[3].Value = dueDate.ToString("d MMM");
-                    dueDate = DateTime.Parse(debt.Attributes["dueDate"].Value);
                     if (DateTime.Compare(dueDate, DateTime.Today) >= 0)
                     {
                         dataRow.Cells[3].Style.ForeColor = Color.Black;
@@ -474,8 +473,8 @@ namespace DebtManager
                 }
 
                 // Display debt grade summary
-                float currentRatio = (float)(((monthPaymentTotal + expenseLessCC) > 0) ?
-                    (monthAssetTotal / (monthPaymentTotal + expenseLessCC)) : 0);
+                float currentRatio = ((monthPaymentTotal + expenseLessCC) > 0) ?
+                    (monthAssetTotal / (monthPaymentTotal + expenseLessCC)) : 0;
 
                 RenderCurrentScoreCard(currentRatio, monExpenseRatio, monDebtRatio);
             }
@@ -660,8 +659,8 @@ namespace DebtManager
                 }
 
                 // Display debt grade summary
-                float ratio = (float)(((monthPaymentTotal + expenseLessCC) > 0) ?
-                    ((monthAssetTotal + savingsAmount) / (monthPaymentTotal + expenseLessCC)) : 0);
+                float ratio = ((monthPaymentTotal + expenseLessCC) > 0) ?
+                    ((monthAssetTotal + savingsAmount) / (monthPaymentTotal + expenseLessCC)) : 0;
                 RenderCurrentScoreCard(ratio, monExpenseRatio, monDebtRatio);
             }
 
