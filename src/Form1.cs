@@ -175,14 +175,14 @@ namespace DebtManager
 
             // Ratios stay at MaxValue when there is no income, and the charts then show them as
             // extreme values.
-            float monExpenseRatio = Single.MaxValue;
             float monDebtRatio = Single.MaxValue;
+            float monExpenseRatio = Single.MaxValue;
             if (monthIncomeTotal > 0)
             {
-                // Names are swapped: the expense ratio holds payments over income, and the debt
-                // ratio holds expenses over income.
-                monExpenseRatio = monthPaymentTotal / monthIncomeTotal;
-                monDebtRatio = monthExpenseTotal / monthIncomeTotal;
+                // The debt ratio is payments over income, and the expense ratio is expenses over
+                // income.
+                monDebtRatio = monthPaymentTotal / monthIncomeTotal;
+                monExpenseRatio = monthExpenseTotal / monthIncomeTotal;
             }
 
             monthlyExpenses.Text = CurrencyFormat(monthExpenseTotal);
@@ -199,38 +199,38 @@ namespace DebtManager
             float income = monthIncomeTotal - (monthExpenseTotal + monthPaymentTotal) - monthEscrowTotal;
             // Leftover if escrow were not set aside. With the numbers above this is 700, which the
             // first fallback uses when savings can carry escrow.
-            float incomeExesce = income + monthEscrowTotal;
-            float incomeCCExesce = income + monthCCExpenseTotal;
+            float incomeExcess = income + monthEscrowTotal;
+            float incomeCCExcess = income + monthCCExpenseTotal;
             // Income left after non-card expenses only. In the no-solution path it caps how much
             // of each minimum payment is shown as payable.
             float availableCredit = (monthIncomeTotal - (monthExpenseTotal - monthCCExpenseTotal));
             float expenseLessCC = monthExpenseTotal - monthCCExpenseTotal;
 
             Boolean allocatedCCExpense = false;
-            float ccAmount = AllocatePeriodCCExpense(ccExpenses, today, incomeCCExesce, ref allocatedCCExpense, true);
+            float ccAmount = AllocatePeriodCCExpense(ccExpenses, today, incomeCCExcess, ref allocatedCCExpense, true);
             float ccPayIncrease = AssignCCExpenseToCreditCardMinPayments(minimumsNode);
 
             Boolean savingsDepletion = false;
-            float savingsDepletion_ = 0.0f;
+            float savingsWithdrawal = 0.0f;
             if (income <= 0)
             {
                 float payoffOffset;
                 // Escrow moves to savings only when assets exceed three months of escrow and
                 // income covers everything else.
-                if (incomeExesce > 0 && monthAssetTotal > (monthEscrowTotal * 3))
+                if (incomeExcess > 0 && monthAssetTotal > (monthEscrowTotal * 3))
                 {
                     monthEscrowTotal = 0;
-                    income = incomeExesce;
+                    income = incomeExcess;
                     success = true;
 
                     allocationResults.Text = "Solution requires escrow items to be paid from savings.\n\rView analysis to determine overal savings impact.";
                     allocationResults.ForeColor = Color.DarkGreen;
                 }
-                else if (incomeExesce >= 0 && monthEscrowTotal > 0)
+                else if (incomeExcess >= 0 && monthEscrowTotal > 0)
                 {
                     // Escrow shrinks to whatever is left, so income is zero and nothing goes to
                     // payoff or extra savings.
-                    monthEscrowTotal = incomeExesce;
+                    monthEscrowTotal = incomeExcess;
                     income = 0;
                     success = true;
 
@@ -276,13 +276,13 @@ namespace DebtManager
                     }
                     else if (requiredCCPay <= monthAssetTotal)
                     {
-                        savingsDepletion_ = requiredCCPay;
-                        if (savingsDepletion_ > 0)
+                        savingsWithdrawal = requiredCCPay;
+                        if (savingsWithdrawal > 0)
                         {
                             savingsDepletion = true;
 
                             allocationResults.Text = String.Format("Solution required savings withdrawal of {0}.\n\rView analysis to determine savings impact.",
-                                CurrencyFormat(savingsDepletion_));
+                                CurrencyFormat(savingsWithdrawal));
                             allocationResults.ForeColor = Color.DarkGoldenrod;
                         }
                         else
@@ -294,7 +294,7 @@ namespace DebtManager
                         // Income available to card payments once savings cover the required
                         // amount. The card allocation is re-run with it, and the minimums are
                         // rebuilt.
-                        payoffOffset = (savingsDepletion_ - (expenseLessCC + monthPaymentTotal) + monthIncomeTotal);
+                        payoffOffset = (savingsWithdrawal - (expenseLessCC + monthPaymentTotal) + monthIncomeTotal);
                         AllocatePeriodCCExpense(ccExpenses, today, payoffOffset, ref allocatedCCExpense, true);
                         minimumsNode = _base.Node("./finances/debts").CloneNode(true);
                         AssignCCExpenseToCreditCardMinPayments(minimumsNode);
@@ -358,10 +358,10 @@ namespace DebtManager
                             monthEscrowTotal = 0;
                             income = 0;
                             // Shortfall that savings must cover, made positive.
-                            savingsDepletion_ = -(monthIncomeTotal - (monthPaymentTotal + (monthExpenseTotal - (monthCCExpenseTotal - ccAmount) + ccPayIncrease)));
+                            savingsWithdrawal = -(monthIncomeTotal - (monthPaymentTotal + (monthExpenseTotal - (monthCCExpenseTotal - ccAmount) + ccPayIncrease)));
 
                             // Verify that sufficient funds are available in savings
-                            if (savingsDepletion_ <= monthAssetTotal)
+                            if (savingsWithdrawal <= monthAssetTotal)
                             {
                                 success = true;
                                 allocationResults.Text = "Allocation is coming from savings.  View analysis for savings depletion point.";
@@ -476,7 +476,7 @@ namespace DebtManager
                 float currentRatio = ((monthPaymentTotal + expenseLessCC) > 0) ?
                     (monthAssetTotal / (monthPaymentTotal + expenseLessCC)) : 0;
 
-                RenderCurrentScoreCard(currentRatio, monExpenseRatio, monDebtRatio);
+                RenderCurrentScoreCard(currentRatio, monDebtRatio, monExpenseRatio);
             }
             else
             {
@@ -612,12 +612,12 @@ namespace DebtManager
                         row.Cells[2].Value = CurrencyFormat(minPayment);
                         row.Cells[3].Value = DateTime.Parse(node.Attributes["dueDate"].Value).ToString("d MMM");
 
-                        float future_ = 0;
-                        XmlNode futureBalance = ComputeFutureBalance(node, balanceDate, today, ref future_);
+                        float gainedIncome = 0;
+                        XmlNode futureBalance = ComputeFutureBalance(node, balanceDate, today, ref gainedIncome);
                         if (futureBalance != null)
                             notPaidOffDebts.AppendChild(futureBalance);
                         else
-                            totalMinPayments += future_;
+                            totalMinPayments += gainedIncome;
                     }
                     DateTime dueDate = DateTime.Parse(node.Attributes["dueDate"].Value);
                     if (DateTime.Compare(dueDate, DateTime.Today) >= 0)
@@ -651,21 +651,21 @@ namespace DebtManager
                     DataGridViewRow row = results.Rows[rowIndex];
                     row.Cells[0].Value = "Open new savings account";
                     row.Cells[1].Value = CurrencyFormat(savingsAmount);
-                    row.Cells[2].Value = CurrencyFormat(savingsDepletion_);
+                    row.Cells[2].Value = CurrencyFormat(savingsWithdrawal);
                 }
                 else
                 {
-                    ComputeSavings(reservesNode, savingsDepletion_, savingsAmount, results);
+                    ComputeSavings(reservesNode, savingsWithdrawal, savingsAmount, results);
                 }
 
                 // Display debt grade summary
                 float ratio = ((monthPaymentTotal + expenseLessCC) > 0) ?
                     ((monthAssetTotal + savingsAmount) / (monthPaymentTotal + expenseLessCC)) : 0;
-                RenderCurrentScoreCard(ratio, monExpenseRatio, monDebtRatio);
+                RenderCurrentScoreCard(ratio, monDebtRatio, monExpenseRatio);
             }
 
             // Display monthly character summary
-            RenderRatioCharts(expenses, debts, today, monDebtRatio, monExpenseRatio);
+            RenderRatioCharts(expenses, debts, today, monExpenseRatio, monDebtRatio);
         }
 
         private void ClearAnalysisCharts()
