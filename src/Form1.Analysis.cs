@@ -57,7 +57,7 @@ namespace DebtManager
 
             int maxMonths = 100;
             int month = 0;
-            int previousDebtMonths = 0;
+            int paidCreditCards = 0;
 
             for (; month < maxMonths; month++)
             {
@@ -66,13 +66,13 @@ namespace DebtManager
                 // that carry recurring card expenses stay in the list instead of being removed, so
                 // once only those cards remain the count stops falling and the loop ends instead
                 // of running to maxMonths.
-                if (simDebts.ChildNodes.Count == 0 || simDebts.ChildNodes.Count > 0 && simDebts.ChildNodes.Count == previousDebtMonths)
+                if (simDebts.ChildNodes.Count == 0 || simDebts.ChildNodes.Count > 0 && simDebts.ChildNodes.Count == paidCreditCards)
                 {
                     break;
                 }
                 
                 DateTime monthToCompute = today.AddMonths(month);
-                ComputeMonthlySummaryGraph(monthToCompute, ref simDebts, ref simAssets, ref incomeItems, ref expenseItems, ref creditCardExpenseItems, ref debtPoints, ref creditPoints, ref sixMonth, ref oneYear, ref noSolutionMonths, ref withdrawalMonths, ref insufficientIncomeMonths, ref noEscrowMonths, ref errorMonths, ref warningMonths, out previousDebtMonths);
+                ComputeMonthlySummaryGraph(monthToCompute, ref simDebts, ref simAssets, ref incomeItems, ref expenseItems, ref creditCardExpenseItems, ref debtPoints, ref creditPoints, ref sixMonth, ref oneYear, ref noSolutionMonths, ref withdrawalMonths, ref insufficientIncomeMonths, ref noEscrowMonths, ref errorMonths, ref warningMonths, out paidCreditCards);
             }
             // month is now the number of months simulated, the "of {1}" total shown in the score
             // card messages.
@@ -543,7 +543,7 @@ namespace DebtManager
 
 
             float deficit = 0;
-            float negative = 0;
+            float withdrawal = 0;
 
             //
             // Excess income may have already been assigned to CC expenses.  Otherwise you just pay the CC bill.
@@ -614,15 +614,15 @@ namespace DebtManager
                     }
                     else if (neededIncome <= assetValue)
                     {
-                        negative = neededIncome;
-                        if (negative > 0)
+                        withdrawal = neededIncome;
+                        if (withdrawal > 0)
                         {
                             withdrawalMonths++;
-                            warningMonths.Add(today.ToOADate(), 1, "Solution required savings withdrawal of " + CurrencyFormat(negative) + " for " + today.ToString("MMM-yyyy"));
+                            warningMonths.Add(today.ToOADate(), 1, "Solution required savings withdrawal of " + CurrencyFormat(withdrawal) + " for " + today.ToString("MMM-yyyy"));
                         }
 
                         // assign what’s left over to cc expenses 
-                        float leftOver = negative - (totalMonthlyNetMinusCushion + minPayments) + monthlyGross;
+                        float leftOver = withdrawal - (totalMonthlyNetMinusCushion + minPayments) + monthlyGross;
                         AllocateCCExpense(creditCardExpenseItems, today, leftOver, ref allocationAssigned, true);
                         debts = simDebtsWithCC.CloneNode(true);
                         AssignCCExpenseToCreditCardMinPayments(debts);
@@ -669,16 +669,16 @@ namespace DebtManager
                             monthlyNet = 0;
                             // The shortfall is the amount by which required payments exceed gross
                             // income. It is covered from savings only if total assets reach it.
-                            negative = -(monthlyGross - (minPayments + (otherExpenses - (ccExpenses - unallocatedCCExpense) + reducedPayments)));
-                            if (negative <= assetValue)
+                            withdrawal = -(monthlyGross - (minPayments + (otherExpenses - (ccExpenses - unallocatedCCExpense) + reducedPayments)));
+                            if (withdrawal <= assetValue)
                             {
                                 enoughIncome = true;
                                 withdrawalMonths++;
-                                warningMonths.Add(today.ToOADate(), 1, "Solution required savings withdrawal of " + CurrencyFormat(negative) + " for " + today.ToString("MMM-yyyy"));
+                                warningMonths.Add(today.ToOADate(), 1, "Solution required savings withdrawal of " + CurrencyFormat(withdrawal) + " for " + today.ToString("MMM-yyyy"));
                             }
                             else
                             {
-                                deficit = negative - assetValue;
+                                deficit = withdrawal - assetValue;
                                 enoughIncome = false;
                             }
                         }
@@ -788,29 +788,29 @@ namespace DebtManager
 
                     string id = debt.Attributes["id"].Value;
                     float ccExpense = CCExpenseValue(debtName);
-                    float ccAmount;
+                    float payment;
 
                     // The target debt receives its minimum plus the remaining overflow. Every
                     // other debt receives only its minimum.
                     if (id == idConsumed)
                     {
                         float min = float.Parse(debt.Attributes["min"].Value);
-                        ccAmount = min + overFlow;
+                        payment = min + overFlow;
                         overFlow = 0;
                     }
                     else
                     {
-                        ccAmount = float.Parse(debt.Attributes["min"].Value);
+                        payment = float.Parse(debt.Attributes["min"].Value);
                         float estimate = 0;
                         ComputeFutureBalance(debt, endWithDebt, today, ref estimate);
                     }
 
                     XmlNode deproot = debts.SelectSingleNode("./debt[@id = '" + id + "']");
-                    float try2 = NewBalance(ref deproot, today, ccAmount, ccExpense);
+                    float newBalance = NewBalance(ref deproot, today, payment, ccExpense);
 
-                    debtOutput.Add(today.ToOADate(), try2, debtName + " balance of " + CurrencyFormat(try2) + " at " + today.ToString("MMM-yyyy"));
+                    debtOutput.Add(today.ToOADate(), newBalance, debtName + " balance of " + CurrencyFormat(newBalance) + " at " + today.ToString("MMM-yyyy"));
                     // A balance that reaches exactly zero removes the debt from the simulation.
-                    if (try2 == 0)
+                    if (newBalance == 0)
                     {
                         debts.RemoveChild(deproot);
                     }
@@ -821,11 +821,11 @@ namespace DebtManager
                     savingsForMonth += overFlow;
                 }
 
-                // Savings are updated only when an asset exists to receive them. The withdrawal in
-                // negative comes out of that same call.
+                // Savings are updated only when an asset exists to receive them. The withdrawal
+                // comes out of that same call.
                 if (simAssets.Count != 0 && highestAPRAsset != null)
                 {
-                    ComputeSavings(ref assets, today, negative, savingsForMonth, ref creditPoints);
+                    ComputeSavings(ref assets, today, withdrawal, savingsForMonth, ref creditPoints);
                 }
 
             }
@@ -856,8 +856,8 @@ namespace DebtManager
 
                     float ccExpense = CCExpenseValue(debtName);
 
-                    float try2 = NewBalance(ref deproot, today, minAmount, ccExpense);
-                    debtOutput.Add(today.ToOADate(), try2, CurrencyFormat(try2) + " at " + today.ToString("MMM-yyyy"));
+                    float newBalance = NewBalance(ref deproot, today, minAmount, ccExpense);
+                    debtOutput.Add(today.ToOADate(), newBalance, CurrencyFormat(newBalance) + " at " + today.ToString("MMM-yyyy"));
                 }
 
                 errorMonths.Add(today.ToOADate(), 1, "No solution for " + today.ToString("MMM-yyyy") + ".  Shortfall is: " + CurrencyFormat(deficit));
