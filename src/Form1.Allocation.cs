@@ -48,9 +48,9 @@ namespace DebtManager {
             }
             else {
                 float interest = 0.0f;
-                float balance2 = 0.0f;
-                XmlNode minApr = null;
-                float minAprAPR = float.MaxValue;
+                float totalBalance = 0.0f;
+                XmlNode minAprItem = null;
+                float minApr = float.MaxValue;
 
                 // Only purchase items are re-read here, so other item types add nothing to the
                 // balance or to interest in this method.
@@ -63,17 +63,17 @@ namespace DebtManager {
                     float period = 12.0f;
                     float interest_i = balance*(apr/period);
 
-                    balance2 += balance;
+                    totalBalance += balance;
                     interest += interest_i;
-                    if (apr < minAprAPR) {
-                        minAprAPR = apr;
-                        minApr = item;
+                    if (apr < minApr) {
+                        minApr = apr;
+                        minAprItem = item;
                     }
                 } // foreach
 
                 // Only the part of the payment above this month's interest reduces principal. If
                 // the payment is less than the interest, the balance grows.
-                newBalance = balance2 - (currentPayment - interest) + constantExpense;
+                newBalance = totalBalance - (currentPayment - interest) + constantExpense;
 
                 if (newBalance < 0)
                     newBalance = 0;
@@ -81,8 +81,8 @@ namespace DebtManager {
                 // The principal part of the payment and the new expense are both applied to the
                 // lowest-APR purchase item. Any overpayment beyond that item's balance spills onto
                 // the other items in the loop below.
-                if (minApr != null) {
-                    float item_balance = float.Parse(minApr.Attributes["balance"].Value);
+                if (minAprItem != null) {
+                    float item_balance = float.Parse(minAprItem.Attributes["balance"].Value);
                     float item_newBalance = item_balance - (currentPayment - interest);
                     float negativeBalance = 0.0f;
 
@@ -97,7 +97,7 @@ namespace DebtManager {
                     }
 
                     item_newBalance += constantExpense;
-                    minApr.Attributes["balance"].Value = item_newBalance.ToString();
+                    minAprItem.Attributes["balance"].Value = item_newBalance.ToString();
 
                     // The new card minimum is 4% of the new total balance plus one month's
                     // interest on the adjusted items.
@@ -114,7 +114,7 @@ namespace DebtManager {
 
                         // The check against constantExpense stops the spill from being taken back
                         // out of an item whose balance now equals the expense. That item is
-                        // usually minApr itself, which has just been set to 0 plus the expense.
+                        // usually minAprItem itself, which has just been set to 0 plus the expense.
                         if (balance != constantExpense && constantExpense > 0.0f && negativeBalance > 0.0f) {
                             balance -= negativeBalance;
                             if (balance < 0.0f) {
@@ -144,7 +144,7 @@ namespace DebtManager {
                     }
 
                     debt.Attributes["min"].Value = (newMin + interest).ToString();
-                } // if minApr
+                } // if minAprItem
             } // if items
 
             return newBalance;
@@ -210,7 +210,7 @@ namespace DebtManager {
             // It collects the debts that survive each pass without touching the caller's document.
             XmlNode newDebts = debts.CloneNode(false);
             // Deep copy so the projection never changes the caller's balances or minimums.
-            XmlNode debts1 = debts.CloneNode(true);
+            XmlNode remainingDebts = debts.CloneNode(true);
 
             float gainedIncome = baseGainedIncome;
 
@@ -233,7 +233,7 @@ namespace DebtManager {
                 // Next debt in line
                 //  - allocate monthly disposable income on top of debt min. payment
                 //
-                string key = DebtAllocation(debts1, today, extraDebtPayment, maxSavingsApr, false, ref intervalInMonths);
+                string key = DebtAllocation(remainingDebts, today, extraDebtPayment, maxSavingsApr, false, ref intervalInMonths);
 
                 DateTime newToday;
                 // DebtAllocation leaves the interval at float.MaxValue when no debt beats the
@@ -251,7 +251,7 @@ namespace DebtManager {
                 //
                 // All other debts
                 //
-                foreach (XmlNode debt in debts1.SelectNodes("./debt")) {
+                foreach (XmlNode debt in remainingDebts.SelectNodes("./debt")) {
                     if (debt.Attributes["id"].Value != key) {
                         float minPayment = 0.0f;
                         // Returns null when this debt is paid off within the interval. In that
@@ -278,10 +278,10 @@ namespace DebtManager {
 
                 // The survivors become the next working set. RemoveAll also clears newDebts'
                 // attributes, which is harmless because only its children are read.
-                debts1 = newDebts.CloneNode(true);
+                remainingDebts = newDebts.CloneNode(true);
                 newDebts.RemoveAll();
                 today = newToday;
-            } while (debts1.HasChildNodes);
+            } while (remainingDebts.HasChildNodes);
 
             return projectedDebtFreeDate;
         }
@@ -665,20 +665,20 @@ namespace DebtManager {
             } // foreach
 
             foreach (KeyValuePair<float, savingsAccount> entry in assetList) {
-                float balance2 = entry.Value.value;
+                float balance = entry.Value.value;
                 savingsAccount item = entry.Value;
 
                 if (withdrawal > 0.0f) {
-                    if (balance2 >= withdrawal) {
-                        balance2 -= withdrawal;
+                    if (balance >= withdrawal) {
+                        balance -= withdrawal;
                         item.withdrawal += withdrawal;
                         withdrawal = 0.0f;
                     }
                     else {
                         // If the balance can't cover the rest, the account is drained and the
                         // shortfall moves on to the next account.
-                        item.withdrawal += balance2;
-                        withdrawal -= balance2;
+                        item.withdrawal += balance;
+                        withdrawal -= balance;
                     }
                 }
 
@@ -702,12 +702,12 @@ namespace DebtManager {
 
             foreach (KeyValuePair<float, savingsAccount> entry in assetList) {
                 savingsAccount item = entry.Value;
-                int row = view.Rows.Add();
-                DataGridViewRow row1 = view.Rows[row];
+                int index = view.Rows.Add();
+                DataGridViewRow row = view.Rows[index];
 
-                row1.Cells[0].Value = item.name;
-                row1.Cells[1].Value = CurrencyFormat(item.contribution);
-                row1.Cells[2].Value = CurrencyFormat(item.withdrawal);
+                row.Cells[0].Value = item.name;
+                row.Cells[1].Value = CurrencyFormat(item.contribution);
+                row.Cells[2].Value = CurrencyFormat(item.withdrawal);
             } // foreach
         }
 
@@ -892,7 +892,7 @@ namespace DebtManager {
             }
             else {
                 float interest = 0.0f;
-                float apr_per_period = 12.0f;
+                float period = 12.0f;
 
                 XmlNode itemsParentNode = newDebt.SelectSingleNode("./items");
                 DuplicateSortedList<float, Payment> descSortedList = new DuplicateSortedList<float, Payment>(
@@ -901,7 +901,7 @@ namespace DebtManager {
                 foreach (XmlNode item in ccItems) {
                     float apr = CCItemAPR(item, today)/100;
                     float balance = float.Parse(item.Attributes["balance"].Value);
-                    float interest_i = balance*(apr/apr_per_period);
+                    float interest_i = balance*(apr/period);
                     Payment payment = new Payment();
 
                     payment.interest = interest_i;
@@ -913,7 +913,7 @@ namespace DebtManager {
 
                 // The part of the minimum above total interest goes to the first item, which has
                 // the highest APR. Each item also receives its own interest.
-                float reminderAmount = minPayment - interest; // apply remainder to first item
+                float remainderAmount = minPayment - interest; // apply remainder to first item
 
                 bool firstItem = true;
 
@@ -925,10 +925,10 @@ namespace DebtManager {
                     XmlNode ccItem = entry.Value.item;
                     float apr = CCItemAPR(ccItem, today)/100;
                     float balance = float.Parse(ccItem.Attributes["balance"].Value);
-                    float apr_per_period_local = apr/apr_per_period;
+                    float apr_per_period = apr/period;
 
                     // period (days) per interval
-                    int intervalDays = 365/(int) apr_per_period;
+                    int intervalDays = 365/(int) period;
 
                     // days to target payment date
                     TimeSpan span = date - today;
@@ -937,15 +937,15 @@ namespace DebtManager {
                     float payment = entry.Value.interest;
 
                     if (firstItem)
-                        payment += reminderAmount;
+                        payment += remainderAmount;
 
-                    float u = apr_per_period_local == 0.0f ? balance - payment*intervals :
-                              balance*(float) Math.Pow(1.0f + apr_per_period_local, intervals) -
-                              payment/apr_per_period_local*
-                              ((float) Math.Pow(1.0f + apr_per_period_local, intervals) - 1.0f);
+                    float u = apr_per_period == 0.0f ? balance - payment*intervals :
+                              balance*(float) Math.Pow(1.0f + apr_per_period, intervals) -
+                              payment/apr_per_period*
+                              ((float) Math.Pow(1.0f + apr_per_period, intervals) - 1.0f);
                     // An item is dropped once its projected balance reaches zero.
                     if (u <= 0.0f) {
-                        reminderAmount += entry.Value.interest;
+                        remainderAmount += entry.Value.interest;
                         itemsParentNode.RemoveChild(ccItem);
                     }
                     else {
@@ -1024,7 +1024,7 @@ namespace DebtManager {
             }
             else {
                 float accumulatedInterest = 0.0f;
-                float balance2 = 0.0f;
+                float totalBalance = 0.0f;
 
                 DuplicateSortedList<float, Payment> descSortedList = new DuplicateSortedList<float, Payment>(
                     ccItems.Count);
@@ -1033,15 +1033,15 @@ namespace DebtManager {
                     float apr = CCItemAPR(item, today)/100;
                     float balance = float.Parse(item.Attributes["balance"].Value);
 
-                    balance2 += balance;
+                    totalBalance += balance;
 
                     float interval = 12.0f;
                     float interest = balance*(apr/interval);
-                    Payment item1 = new Payment();
+                    Payment payment = new Payment();
 
-                    item1.interest = interest;
-                    item1.item = item;
-                    descSortedList.Add(apr, item1);
+                    payment.interest = interest;
+                    payment.item = item;
+                    descSortedList.Add(apr, payment);
                     accumulatedInterest += interest;
                 }
 
@@ -1049,7 +1049,7 @@ namespace DebtManager {
                 // For each item starting from highest interest, progressively till zero out each card
                 //  - Once depleted (ie: payment < interest) interest increases
                 //
-                if (balance2 > newMin) {
+                if (totalBalance > newMin) {
                     // Starts with the principal part of the minimum. Each item then adds its own
                     // interest, so each card's payment grows by the interest freed from the cards
                     // before it. The per-card periods are summed as if the cards were paid off one
@@ -1100,11 +1100,11 @@ namespace DebtManager {
                     // Interest is counted only up to the end of the projection window.
                     numberOfPayments = Math.Min(numberOfPayments, payoffPeriod);
 
-                    float powOfTwo = (float) Math.Pow(1 + apr_per_period, numberOfPayments);
+                    float compoundFactor = (float) Math.Pow(1 + apr_per_period, numberOfPayments);
                     // This is the principal repaid after n payments, the starting balance less the
                     // projected balance. Total paid minus principal repaid gives the interest.
-                    float interestLeft = balance - (balance*powOfTwo -
-                                                    monthlyMin/apr_per_period*(powOfTwo - 1));
+                    float interestLeft = balance - (balance*compoundFactor -
+                                                    monthlyMin/apr_per_period*(compoundFactor - 1));
 
                     price += (monthlyMin*numberOfPayments) - interestLeft;
                 }
@@ -1121,11 +1121,11 @@ namespace DebtManager {
 
                     float interval = 12.0f;
                     float interest = balance*(apr/interval);
-                    Payment item1 = new Payment();
+                    Payment payment = new Payment();
 
-                    item1.interest = interest;
-                    item1.item = item;
-                    descSortedList.Add(apr, item1);
+                    payment.interest = interest;
+                    payment.item = item;
+                    descSortedList.Add(apr, payment);
                     accumulatedInterest += interest;
                 }
 
@@ -1134,11 +1134,11 @@ namespace DebtManager {
                 //  - Once depleted (ie: payment < interest) interest increases
                 //
                 {
-                    float reminderAmount = monthlyMin - accumulatedInterest;
+                    float remainderAmount = monthlyMin - accumulatedInterest;
                     float balance = 0;
 
                     bool newEntry = false;
-                    float ramainingIntervals = float.MaxValue;
+                    float remainingIntervals = float.MaxValue;
                     int count = 0;
 
                     foreach (KeyValuePair<float, Payment> entry in descSortedList) {
@@ -1153,20 +1153,20 @@ namespace DebtManager {
                         // receives the freed payment. Items that wait pay interest only, for the
                         // whole window.
                         if (count == 0 || newEntry) {
-                            payment = reminderAmount + entry.Value.interest;
+                            payment = remainderAmount + entry.Value.interest;
                             numberOfPayments = (float)-(Math.Log(1.0f - ccBalance / payment * (apr / interval)) /
                                             Math.Log(1 + apr / interval));
                             numberOfPayments = Math.Min(numberOfPayments, payoffPeriod);
 
-                            if (numberOfPayments < payoffPeriod && ramainingIntervals == float.MaxValue) {
-                                ramainingIntervals = numberOfPayments;
+                            if (numberOfPayments < payoffPeriod && remainingIntervals == float.MaxValue) {
+                                remainingIntervals = numberOfPayments;
                                 newEntry = true;
                             }
-                            else if (ramainingIntervals < float.MaxValue) {
-                                price += entry.Value.interest * ramainingIntervals;
+                            else if (remainingIntervals < float.MaxValue) {
+                                price += entry.Value.interest * remainingIntervals;
 
-                                numberOfPayments = Math.Min(numberOfPayments, payoffPeriod - ramainingIntervals);
-                                if (numberOfPayments < ramainingIntervals)
+                                numberOfPayments = Math.Min(numberOfPayments, payoffPeriod - remainingIntervals);
+                                if (numberOfPayments < remainingIntervals)
                                     newEntry = true;
                                 else
                                     newEntry = false;
@@ -1189,7 +1189,7 @@ namespace DebtManager {
                             // keep track of change APR & payment for next item
                             //
                             if (newEntry)
-                                reminderAmount = payment;
+                                remainderAmount = payment;
                         }
                         else {
                             price += entry.Value.interest * payoffPeriod;
