@@ -148,12 +148,12 @@ namespace DebtManager
             DateTime date = new DateTime(today.Year, month, 1);
             DateTime offset_date = DateTime.Parse(offset);
             TimeSpan span = date - offset_date;
-            int iDif = span.Days;
+            int days = span.Days;
             // Rounds up to the first 14-day step on or after the 1st of the month. For offset 2
             // Jan 2015 and 1 Mar 2015, the span is 58 days and 58/14 rounds up to 5. That gives 2
             // Jan plus 70 days, which is 13 Mar. A negative span, meaning offset after the 1st,
             // rounds toward zero and steps backward.
-            int startup = (int)Math.Ceiling(iDif / 14f);
+            int startup = (int)Math.Ceiling(days / 14f);
             int count = 1;
             date = offset_date.AddDays(startup * 14);
             // The first step is taken before the month test, so the loop's extra count is removed
@@ -178,8 +178,8 @@ namespace DebtManager
             DateTime future = date.AddMonths(1);
             DateTime offset_date = DateTime.Parse(offset);
             TimeSpan span = today - offset_date;
-            int iDif = span.Days;
-            int startup = (int)Math.Ceiling(iDif / 14f);
+            int days = span.Days;
+            int startup = (int)Math.Ceiling(days / 14f);
             int count = 1;
             date = offset_date.AddDays(startup * 14);
             do
@@ -198,8 +198,8 @@ namespace DebtManager
         /// </summary>
         private int QuarterlyIntervals(string offset, DateTime today)
         {
-            int interval = today.Month;
-            DateTime date = new DateTime(today.Year, interval, 1);
+            int month = today.Month;
+            DateTime date = new DateTime(today.Year, month, 1);
             DateTime offset_date = DateTime.Parse(offset);
             // Math.Abs keeps the remainder test independent of which month comes first. Months 1
             // and 10 differ by 9 and match.
@@ -233,8 +233,8 @@ namespace DebtManager
         /// </summary>
         private int AnnualIntervals(string offset, DateTime today)
         {
-            int interval = today.Month;
-            DateTime date = new DateTime(today.Year, interval, 1);
+            int month = today.Month;
+            DateTime date = new DateTime(today.Year, month, 1);
             DateTime offset_date = DateTime.Parse(offset);
             if (date.Month != offset_date.Month)
             {
@@ -265,8 +265,8 @@ namespace DebtManager
         /// </summary>
         private int OneTimeInterval(string offset, DateTime today)
         {
-            int interval = today.Month;
-            DateTime date = new DateTime(today.Year, interval, 1);
+            int month = today.Month;
+            DateTime date = new DateTime(today.Year, month, 1);
             DateTime offset_date = DateTime.Parse(offset);
             if ((date.Month != offset_date.Month) || (date.Year != offset_date.Year))
             {
@@ -320,49 +320,49 @@ namespace DebtManager
             minIncome = 0f;
             foreach (XmlNode income in incomeItems)
             {
-                float offset = 0f;
-                float intden = 0f;
+                float count = 0f;
+                float minWeight = 0f;
                 float val = float.Parse(income.Attributes["amount"].Value);
                 string interval = income.Attributes["interval"].Value;
                 switch (interval)
                 {
                     case "Daily":
-                        offset = this.DailyIntervalsPerMonth(income.Attributes["dateSource"].Value, today);
-                        intden = 20f;
+                        count = this.DailyIntervalsPerMonth(income.Attributes["dateSource"].Value, today);
+                        minWeight = 20f;
                         break;
 
                     case "Weekly":
-                        offset = this.WeeklyIntervalsPerMonth(income.Attributes["dateSource"].Value, today);
-                        intden = 4f;
+                        count = this.WeeklyIntervalsPerMonth(income.Attributes["dateSource"].Value, today);
+                        minWeight = 4f;
                         break;
 
                     case "Bi-Weekly":
-                        offset = this.BiWeeklyIntervalsPerMonth(income.Attributes["dateSource"].Value, today);
-                        intden = 2f;
+                        count = this.BiWeeklyIntervalsPerMonth(income.Attributes["dateSource"].Value, today);
+                        minWeight = 2f;
                         break;
 
                     case "Half monthly":
-                        offset = 2f;
+                        count = 2f;
                         break;
 
                     case "Monthly":
-                        offset = 1f;
+                        count = 1f;
                         break;
 
                     case "Quarterly":
-                        offset = this.QuarterlyIntervals(income.Attributes["dateSource"].Value, today);
+                        count = this.QuarterlyIntervals(income.Attributes["dateSource"].Value, today);
                         break;
 
                     case "Yearly":
-                        offset = this.AnnualIntervals(income.Attributes["dateSource"].Value, today);
+                        count = this.AnnualIntervals(income.Attributes["dateSource"].Value, today);
                         break;
 
                     case "One time":
-                        offset = this.OneTimeInterval(income.Attributes["dateSource"].Value, today);
+                        count = this.OneTimeInterval(income.Attributes["dateSource"].Value, today);
                         break;
                 }
-                result += offset * val;
-                minIncome += intden * val;
+                result += count * val;
+                minIncome += minWeight * val;
             }
             return result;
         }
@@ -377,49 +377,49 @@ namespace DebtManager
             minIncome = 0f;
             foreach (XmlNode income in incomeItems)
             {
-                float offset = 0f;
-                float intden = 0f;
+                float count = 0f;
+                float minWeight = 0f;
                 float val = float.Parse(income.Attributes["amount"].Value);
                 string interval = income.Attributes["interval"].Value;
                 switch (interval)
                 {
                     case "Daily":
-                        offset = this.DailyInPeriod(income.Attributes["dateSource"].Value, today);
-                        intden = 20f;
+                        count = this.DailyInPeriod(income.Attributes["dateSource"].Value, today);
+                        minWeight = 20f;
                         break;
 
                     case "Weekly":
-                        offset = this.WeeklyInPeriod(income.Attributes["dateSource"].Value, today);
-                        intden = 4f;
+                        count = this.WeeklyInPeriod(income.Attributes["dateSource"].Value, today);
+                        minWeight = 4f;
                         break;
 
                     case "Bi-Weekly":
-                        offset = this.BiWeeklyInPeriod(income.Attributes["dateSource"].Value, today);
-                        intden = 2f;
+                        count = this.BiWeeklyInPeriod(income.Attributes["dateSource"].Value, today);
+                        minWeight = 2f;
                         break;
 
                     case "Half monthly":
-                        offset = 2f;
+                        count = 2f;
                         break;
 
                     case "Monthly":
-                        offset = 1f;
+                        count = 1f;
                         break;
 
                     case "Quarterly":
-                        offset = this.QuarterlyInPeriod(income.Attributes["dateSource"].Value, today);
+                        count = this.QuarterlyInPeriod(income.Attributes["dateSource"].Value, today);
                         break;
 
                     case "Yearly":
-                        offset = this.AnnualInPeriod(income.Attributes["dateSource"].Value, today);
+                        count = this.AnnualInPeriod(income.Attributes["dateSource"].Value, today);
                         break;
 
                     case "One time":
-                        offset = this.OneTimeInPeriod(income.Attributes["dateSource"].Value, today);
+                        count = this.OneTimeInPeriod(income.Attributes["dateSource"].Value, today);
                         break;
                 }
-                result += offset * val;
-                minIncome += intden * val;
+                result += count * val;
+                minIncome += minWeight * val;
             }
             return result;
         }
@@ -431,13 +431,13 @@ namespace DebtManager
         private float TotalAssets(XmlNodeList assets)
         {
             float totalAssets = 0f;
-            foreach (XmlNode node3 in assets)
+            foreach (XmlNode asset in assets)
             {
-                string txt = node3.Attributes["balance"].Value;
+                string txt = asset.Attributes["balance"].Value;
                 if (txt.Length > 0)
                 {
                     float balance = float.Parse(txt);
-                    float interest = float.Parse(node3.Attributes["apr"].Value) / 100f;
+                    float interest = float.Parse(asset.Attributes["apr"].Value) / 100f;
                     totalAssets += balance;
                 }
             }
