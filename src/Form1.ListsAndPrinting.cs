@@ -738,15 +738,15 @@ namespace DebtManager
 		/// </summary>
 		bool SetupPrinting()
 		{
-			PrintDialog PD = new PrintDialog();
+			PrintDialog dialog = new PrintDialog();
 
-			if (PD.ShowDialog() != DialogResult.OK)
+			if (dialog.ShowDialog() != DialogResult.OK)
 				return false;
 		  
 			_printDocument.DocumentName = "Debt analysis";
 
-			_printDocument.PrinterSettings = PD.PrinterSettings;
-			_printDocument.DefaultPageSettings = PD.PrinterSettings.DefaultPageSettings;
+			_printDocument.PrinterSettings = dialog.PrinterSettings;
+			_printDocument.DefaultPageSettings = dialog.PrinterSettings.DefaultPageSettings;
 			_printDocument.DefaultPageSettings.Margins = new Margins(40, 40, 40, 40);
 		 
 			// Prepare the DataGridViewPrinter instance that handles the DataGrids printing. 
@@ -781,28 +781,28 @@ namespace DebtManager
 		/// Prints two label and value pairs on one line. Each value ends at label start plus width
 		/// plus 12. The second pair starts width plus 100 to the right of the first.
 		/// </summary>
-		void PrintSummaryLine(Graphics g, Label lblCol1, Label lblCol2, TextBox valCol1, TextBox valCol2, float tmpWidth)
+		void PrintSummaryLine(Graphics g, Label lblCol1, Label lblCol2, TextBox valCol1, TextBox valCol2, float labelWidth)
 		{
 			float oldPos = 80;
 			g.DrawString(lblCol1.Text,lblCol1.Font,new SolidBrush(lblCol1.ForeColor),new PointF(oldPos,_dgvPrinter.CurrentYPos));
 			SizeF sizef = g.MeasureString(valCol1.Text,valCol1.Font);
 			float outOffSet = sizef.Width; // account for the text.
-			g.DrawString(valCol1.Text,valCol1.Font,new SolidBrush(valCol1.ForeColor),new PointF(oldPos+tmpWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
-			oldPos+=tmpWidth+100;
+			g.DrawString(valCol1.Text,valCol1.Font,new SolidBrush(valCol1.ForeColor),new PointF(oldPos+labelWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
+			oldPos+=labelWidth+100;
 			g.DrawString(lblCol2.Text,lblCol2.Font,new SolidBrush(lblCol2.ForeColor),new PointF(oldPos,_dgvPrinter.CurrentYPos));
 			// This width is measured with the first value's font, so both values should use the
 			// same font.
 			outOffSet = g.MeasureString(valCol2.Text,valCol1.Font).Width;
-			g.DrawString(valCol2.Text,valCol2.Font,new SolidBrush(valCol2.ForeColor),new PointF(oldPos+tmpWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
+			g.DrawString(valCol2.Text,valCol2.Font,new SolidBrush(valCol2.ForeColor),new PointF(oldPos+labelWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
 			_dgvPrinter.IncrCurrentY(lblCol1.Font.Height);
 
 		}
-		void PrintSummaryLine(Graphics g, Label lblCol1, TextBox valCol1 , float tmpWidth)
+		void PrintSummaryLine(Graphics g, Label lblCol1, TextBox valCol1 , float labelWidth)
 		{
 			float oldPos = 80;
 			float outOffSet = g.MeasureString(valCol1.Text,valCol1.Font).Width;
 			g.DrawString(lblCol1.Text,lblCol1.Font,new SolidBrush(lblCol1.ForeColor),new PointF(oldPos,_dgvPrinter.CurrentYPos));
-			g.DrawString(valCol1.Text,valCol1.Font,new SolidBrush(valCol1.ForeColor),new PointF(oldPos+tmpWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
+			g.DrawString(valCol1.Text,valCol1.Font,new SolidBrush(valCol1.ForeColor),new PointF(oldPos+labelWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
 			_dgvPrinter.IncrCurrentY(lblCol1.Font.Height);
 
 		}

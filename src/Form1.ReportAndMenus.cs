@@ -166,14 +166,14 @@ namespace DebtManager
         }
 
         /// <summary>
-        /// Indentation shifts only the label. The grid is still drawn at the fixed indentation of
-        /// 40.
+        /// The indentation argument shifts only the label. The grid is still drawn at the fixed
+        /// indentation of 40.
         /// </summary>
-        private void PrintDGVNoUnderline( Graphics g, Label lbl, DataGridView dgv, int Indentation )
+        private void PrintDGVNoUnderline( Graphics g, Label lbl, DataGridView dgv, int indentation )
         {
             g.DrawString( lbl.Text, lbl.Font, 
                 new SolidBrush(lbl.ForeColor),
-                new PointF(40 + Indentation, _dgvPrinter.CurrentYPos) );
+                new PointF(40 + indentation, _dgvPrinter.CurrentYPos) );
 
             _dgvPrinter.IncrCurrentY( lbl.Font.Height );
 
