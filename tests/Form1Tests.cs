@@ -12,7 +12,7 @@ using Label = System.Windows.Forms.Label;
 namespace DebtManager.Tests
 {
     /// <summary>
-    /// The main window's jobs, through Form1's own handlers as its controls call them.
+    /// What the main window does, through Form1's own handlers as its controls call them.
     /// </summary>
     [Collection("DataFolder")]
     public class Form1Tests : IDisposable

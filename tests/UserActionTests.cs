@@ -13,15 +13,15 @@ using F = DebtManager.Tests.Form1Tests;
 
 namespace DebtManager.Tests
 {
-    // A user's jobs, through Form1's handlers.
+    // What a user does, through Form1's handlers.
     [Collection("DataFolder")]
-    public class JobTests : IDisposable
+    public class UserActionTests : IDisposable
     {
         static readonly string[] Lists = { "debtList", "expenseList", "incomeList", "assetList" };
         readonly string _folder = Path.Combine(Path.GetTempPath(), "dm-" + Guid.NewGuid());
         readonly Form1 _form;
 
-        public JobTests()
+        public UserActionTests()
         {
             CultureInfo.CurrentCulture = new CultureInfo("en-US");
             Environment.SetEnvironmentVariable("DEBTMANAGER_DATA", _folder);
