@@ -707,14 +707,14 @@ namespace DebtManager
         {
             // Menu items carry the record id in Name. AddUpdateCreditListItem and its siblings set
             // it when they build the menu.
-            ToolStripItem tag = (ToolStripItem)sender;
-            this.DeleteDebt(tag.Name);
+            ToolStripItem item = (ToolStripItem)sender;
+            this.DeleteDebt(item.Name);
         }
 
         private void UpdateMenuDebt(object sender, EventArgs e)
         {
-            ToolStripItem tag = (ToolStripItem)sender;
-            this.UpdateDebt(tag.Name);
+            ToolStripItem item = (ToolStripItem)sender;
+            this.UpdateDebt(item.Name);
         }
 
         private void UpdateDebt(string uid)
@@ -790,14 +790,14 @@ namespace DebtManager
 
         private void DeleteMenuIncome(object sender, EventArgs e)
         {
-            ToolStripItem tag = (ToolStripItem)sender;
-            this.DeleteIncome(tag.Name);
+            ToolStripItem item = (ToolStripItem)sender;
+            this.DeleteIncome(item.Name);
         }
 
         private void UpdateMenuIncome(object sender, EventArgs e)
         {
-            ToolStripItem tag = (ToolStripItem)sender;
-            this.UpdateIncome(tag.Name);
+            ToolStripItem item = (ToolStripItem)sender;
+            this.UpdateIncome(item.Name);
         }
 
         private void UpdateIncome(string uid)
@@ -956,14 +956,14 @@ namespace DebtManager
 
         private void DeleteMenuExpense(object sender, EventArgs e)
         {
-            ToolStripItem tag = (ToolStripItem)sender;
-            this.DeleteExpense(tag.Name);
+            ToolStripItem item = (ToolStripItem)sender;
+            this.DeleteExpense(item.Name);
         }
 
         private void UpdateMenuExpense(object sender, EventArgs e)
         {
-            ToolStripItem tag = (ToolStripItem)sender;
-            this.UpdateExpense(tag.Name);
+            ToolStripItem item = (ToolStripItem)sender;
+            this.UpdateExpense(item.Name);
         }
 
         private void UpdateExpense(string uid)
@@ -1075,14 +1075,14 @@ namespace DebtManager
 
         private void DeleteMenuAsset(object sender, EventArgs e)
         {
-            ToolStripItem tag = (ToolStripItem)sender;
-            this.DeleteAsset(tag.Name);
+            ToolStripItem item = (ToolStripItem)sender;
+            this.DeleteAsset(item.Name);
         }
 
         private void UpdateMenuAsset(object sender, EventArgs e)
         {
-            ToolStripItem tag = (ToolStripItem)sender;
-            this.UpdateAsset(tag.Name);
+            ToolStripItem item = (ToolStripItem)sender;
+            this.UpdateAsset(item.Name);
         }
 
         private void UpdateAsset(string uid)
