@@ -783,34 +783,33 @@ namespace DebtManager
 		/// </summary>
 		void PrintSummaryLine(Graphics g, Label lblCol1, Label lblCol2, TextBox valCol1, TextBox valCol2, float labelWidth)
 		{
-			float oldPos = 80;
-			g.DrawString(lblCol1.Text,lblCol1.Font,new SolidBrush(lblCol1.ForeColor),new PointF(oldPos,_dgvPrinter.CurrentYPos));
-			SizeF sizef = g.MeasureString(valCol1.Text,valCol1.Font);
-			float outOffSet = sizef.Width; // account for the text.
-			g.DrawString(valCol1.Text,valCol1.Font,new SolidBrush(valCol1.ForeColor),new PointF(oldPos+labelWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
-			oldPos+=labelWidth+100;
-			g.DrawString(lblCol2.Text,lblCol2.Font,new SolidBrush(lblCol2.ForeColor),new PointF(oldPos,_dgvPrinter.CurrentYPos));
+			float x = 80;
+			g.DrawString(lblCol1.Text,lblCol1.Font,new SolidBrush(lblCol1.ForeColor),new PointF(x,_dgvPrinter.CurrentYPos));
+			float valueWidth = g.MeasureString(valCol1.Text,valCol1.Font).Width; // account for the text.
+			g.DrawString(valCol1.Text,valCol1.Font,new SolidBrush(valCol1.ForeColor),new PointF(x+labelWidth+12-valueWidth,_dgvPrinter.CurrentYPos));
+			x+=labelWidth+100;
+			g.DrawString(lblCol2.Text,lblCol2.Font,new SolidBrush(lblCol2.ForeColor),new PointF(x,_dgvPrinter.CurrentYPos));
 			// This width is measured with the first value's font, so both values should use the
 			// same font.
-			outOffSet = g.MeasureString(valCol2.Text,valCol1.Font).Width;
-			g.DrawString(valCol2.Text,valCol2.Font,new SolidBrush(valCol2.ForeColor),new PointF(oldPos+labelWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
+			valueWidth = g.MeasureString(valCol2.Text,valCol1.Font).Width;
+			g.DrawString(valCol2.Text,valCol2.Font,new SolidBrush(valCol2.ForeColor),new PointF(x+labelWidth+12-valueWidth,_dgvPrinter.CurrentYPos));
 			_dgvPrinter.IncrCurrentY(lblCol1.Font.Height);
 
 		}
 		void PrintSummaryLine(Graphics g, Label lblCol1, TextBox valCol1 , float labelWidth)
 		{
-			float oldPos = 80;
-			float outOffSet = g.MeasureString(valCol1.Text,valCol1.Font).Width;
-			g.DrawString(lblCol1.Text,lblCol1.Font,new SolidBrush(lblCol1.ForeColor),new PointF(oldPos,_dgvPrinter.CurrentYPos));
-			g.DrawString(valCol1.Text,valCol1.Font,new SolidBrush(valCol1.ForeColor),new PointF(oldPos+labelWidth+12-outOffSet,_dgvPrinter.CurrentYPos));
+			float x = 80;
+			float valueWidth = g.MeasureString(valCol1.Text,valCol1.Font).Width;
+			g.DrawString(lblCol1.Text,lblCol1.Font,new SolidBrush(lblCol1.ForeColor),new PointF(x,_dgvPrinter.CurrentYPos));
+			g.DrawString(valCol1.Text,valCol1.Font,new SolidBrush(valCol1.ForeColor),new PointF(x+labelWidth+12-valueWidth,_dgvPrinter.CurrentYPos));
 			_dgvPrinter.IncrCurrentY(lblCol1.Font.Height);
 
 		}
 
 		bool PrintLine(Graphics g, string val, Color textColor, Font textFont)
 		{
-			float oldPos = 80;
-			g.DrawString(val,textFont,new SolidBrush(textColor),new PointF(oldPos,_dgvPrinter.CurrentYPos));
+			float x = 80;
+			g.DrawString(val,textFont,new SolidBrush(textColor),new PointF(x,_dgvPrinter.CurrentYPos));
 			// Returns true while the line still fits, because IncrCurrentY is taken to report when
 			// the page is full.
 			return !(_dgvPrinter.IncrCurrentY(textFont.Height));
