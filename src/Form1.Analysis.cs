@@ -581,7 +581,7 @@ namespace DebtManager
                     // This is the slider position as a fraction of its maximum. For example, 3 of
                     // 10 gives 0.3, so 70% of the unallocated card spending still has to be
                     // funded.
-                    float comfortFactor = (float)analysisComfortLevel.Value / (float)analysisComfortLevel.Maximum;
+                    float comfortFactor = (float)analysisComfortLevel.Value / analysisComfortLevel.Maximum;
 
                     float ccIncomeAdjustment = (minPayments + totalMonthlyNetMinusCushion);
                     // This adjustment is only the amount by which expenses plus minimums exceed
@@ -717,7 +717,7 @@ namespace DebtManager
 
                 // The comfort fraction of the surplus goes to savings. The rest, overFlow, is
                 // extra debt payment.
-                float savingsForMonth = monthlyNet * ((float)analysisComfortLevel.Value / (float)analysisComfortLevel.Maximum);
+                float savingsForMonth = monthlyNet * ((float)analysisComfortLevel.Value / analysisComfortLevel.Maximum);
                 float overFlow = monthlyNet - savingsForMonth;
 
                 savingsForMonth += escrowExpense;

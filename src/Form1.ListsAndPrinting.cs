@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using ZedGraph;
 using System.Drawing.Printing;
 using Label = System.Windows.Forms.Label;
 namespace DebtManager

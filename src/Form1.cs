@@ -244,7 +244,7 @@ namespace DebtManager
 
                     // Comfort setting as a fraction of its maximum. A larger value shifts more of
                     // the card expense onto cards and more leftover into savings.
-                    float comfortRatio = (float)comfortLevel.Value / (float)comfortLevel.Maximum;
+                    float comfortRatio = (float)comfortLevel.Value / comfortLevel.Maximum;
                     float availableCCPay = ((expenseLessCC + monthPaymentTotal));
 
                     // Amount by which non-card expenses plus minimums exceed income. It is added
@@ -509,7 +509,7 @@ namespace DebtManager
                 // Leftover income is split by the comfort fraction. For example, income 400 and
                 // comfort 0.25 send 100 to savings and 300 to payoff, and the escrow is then added
                 // to the savings share.
-                float savingsAmount = income * ((float)comfortLevel.Value / (float)comfortLevel.Maximum);
+                float savingsAmount = income * ((float)comfortLevel.Value / comfortLevel.Maximum);
                 float residualAmount = income - savingsAmount;
                 savingsAmount += monthEscrowTotal;
                 float sum = float.MinValue;
